@@ -1,0 +1,17 @@
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds.Common
+{
+	/// <summary>
+	/// Platform banner operations: create with a unit id, size and position, then load, show, hide
+	/// and destroy.
+	/// </summary>
+	internal interface IGoogleMobileAdsBannerClient
+	{
+		void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position);
+		void LoadAd(AdRequest request);
+		void ShowBannerView();
+		void HideBannerView();
+		void DestroyBannerView();
+	}
+}

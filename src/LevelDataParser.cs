@@ -1,0 +1,219 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Xml;
+
+//Parses XML files of level data into LevelData objects
+public class LevelDataParser : MonoBehaviour {
+
+	public TextAsset levelsXML;
+
+	public TextAsset tutorialsXML;
+
+	public BalloonSpawner spawner;
+
+	public static List<LevelData> levels;
+
+	public static List<LevelData> tutorials;
+
+	// Use this for initialization
+	void Start () 
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.XmlResolver = null;
+		doc.LoadXml(levelsXML.ToString());
+
+		XmlDocument doc2 = new XmlDocument();
+		doc2.XmlResolver = null;
+		doc2.LoadXml(tutorialsXML.ToString());
+		
+
+		XmlNodeList nodes = doc.GetElementsByTagName("level");
+		XmlNodeList nodes2 = doc2.GetElementsByTagName("level");
+		
+		if(levels == null)
+		{
+			ParseLevels(nodes);
+			ParseTutorials(nodes2);
+		}
+		
+		if(spawner != null)
+		{
+			spawner.Spawn();
+		}
+	}
+	
+	private void ParseLevels(XmlNodeList levelNodes)
+	{
+		levels = new List<LevelData>();
+		
+		for (int i = 0; i < levelNodes.Count; i++)
+		{
+			XmlNode levelXML = levelNodes[i];
+			LevelData level = new LevelData();
+			level.number = i;
+			level.numberString = i.ToString();
+			int padding = 4-level.numberString.Length;
+			level.numberString = string.Empty;
+			for (int p = 0; p < padding; p++)
+			{
+				level.numberString += "0";
+			}
+			level.numberString += level.number.ToString();
+			level.moves = GetXMLAttributeValueAsInt(levelXML, "moves");
+			level.time = GetXMLAttributeValueAsInt(levelXML, "time");
+			level.locked = GetXMLAttributeValue(levelXML, "locked") == "false" ? false : true;
+
+			level.targets = ParseTargets(levelXML);
+			
+			level.colors = ParseColors(levelXML);
+			level.background = GetXMLAttributeValue(levelXML, "background");
+			BalloonColors.levelHues = level.colors;
+			level.rows = ParseRows(levelXML);
+
+			level.objectiveText = GetXMLElementInnerText(levelXML ,"objectiveText");
+			level.objectiveIcon = GetXMLElementInnerText(levelXML , "objectiveIcon");
+			level.movesText = GetXMLElementInnerText(levelXML , "movesText");
+
+			levels.Add(level);
+		}
+		
+		if(StateManager.currentLevel == null)
+		{
+			StateManager.currentLevel = levels[0];
+		}
+	}
+
+	private string GetXMLElementInnerText(XmlNode levelXML, string elementName)
+	{
+		if(levelXML == null)
+		{
+			return null;
+		}
+
+		XmlNode node = levelXML.SelectSingleNode(elementName);
+
+		if(node != null)
+		{
+			return node.InnerText;
+		}
+
+		return null;
+	}
+	
+	private void ParseTutorials(XmlNodeList tutorialNodes)
+	{
+		tutorials = new List<LevelData>();
+		
+		for (int i = 0; i < tutorialNodes.Count; i++)
+		{
+			XmlNode levelXML = tutorialNodes[i];
+			LevelData level = new LevelData();
+			level.number = i;
+
+			level.winCondition = GetXMLAttributeValue(levelXML, "winCondition");
+
+			level.winConditionDesc = GetXMLAttributeValue(levelXML, "winConditionDesc");
+
+			level.winConditionDesc2 = GetXMLAttributeValue(levelXML, "winConditionDesc2");
+
+			level.targets = ParseTargets(levelXML);
+			
+			level.colors = ParseColors(levelXML);
+
+			level.rows = ParseRows(levelXML);
+			
+			tutorials.Add(level);
+		}
+	}
+	
+	//parse the row data into a string array and return
+	private string[] ParseRows(XmlNode levelXML)
+	{
+		XmlNodeList rowNodes = levelXML.SelectNodes("row");
+		string[] rows = new string[rowNodes.Count];
+		
+		//Need to invert the rows, so that they start at the bottom and go up
+		int arrayPos = rows.Length-1;
+		
+		for (int j = 0; j < rowNodes.Count; j++)
+		{
+			XmlNode rowXML = rowNodes[j];
+			rows[arrayPos-j] = rowXML.InnerText;
+		}
+		
+		return rows;
+	}
+	
+	private int[] ParseTargets(XmlNode node)
+	{
+		string nScoreTargets = GetXMLAttributeValue(node,"scoreTargets");
+		
+		if(string.IsNullOrEmpty(nScoreTargets))
+		{
+			return null;
+		}
+		else
+		{
+			string[] nStringScoreTargets = nScoreTargets.Split(',');
+			int[] scoreTargets = new int[nStringScoreTargets.Length];
+			
+			for (int j = 0; j < nStringScoreTargets.Length; j++)
+			{
+				string targetString = nStringScoreTargets[j];
+				int target =  int.Parse(targetString);
+				scoreTargets[j] = target;
+			}
+			
+			return scoreTargets;
+		}
+	}
+	
+	private BalloonColor[] ParseColors(XmlNode node)
+	{
+		string s = GetXMLAttributeValue(node, "colors");
+		
+		string s2 = "b,r,g,y,o,m";
+
+		if(string.IsNullOrEmpty(s))
+		{
+			s = s2;
+		}
+		
+		return BalloonColors.ParseColors(s);
+	}
+
+	private int GetXMLAttributeValueAsInt(XmlNode node, string attributeName)
+	{
+		string data = GetXMLAttributeValue(node, attributeName);
+		int result = 0;
+
+		if(int.TryParse(data, out result))
+		{
+			return result;
+		}
+
+		return 0;
+	} 
+	
+	private string GetXMLAttributeValue(XmlNode node, string attributeName)
+	{
+		
+		if(node == null)
+		{
+			return string.Empty;
+		}
+		
+		XmlNode value = node.Attributes.GetNamedItem(attributeName);
+		
+		if(value != null)
+		{
+			return value.InnerText;
+		}
+		
+		return string.Empty;
+	}
+
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Declares no members, so it has no behaviour of its own.
+/// </summary>
+public class RewardRequester {
+}
