@@ -31,6 +31,16 @@ public class Balloon : MonoBehaviour {
 	public const int SPECIAL_BUTTERFLY = 7;
 	public const int NORMAL = 0;
 
+	// The spawner's names for the same codes.
+	public const int STANDARD_TYPE = NORMAL;
+	public const int RAINBOW_POPPER_TYPE = SPECIAL_CLEAR;
+	public const int RAINBOW_TYPE = SPECIAL_RAINBOW;
+	public const int STAR_TYPE = SPECIAL_STAR;
+	public const int POPPER_TYPE = SPECIAL_MOON;
+	public const int RAINBOW_BOMB_TYPE = SPECIAL_RAINBOW_STAR;
+	public const int BOMB_TYPE = SPECIAL_BOMB;
+	public const int BUTTERFLY_TYPE = SPECIAL_BUTTERFLY;
+
 	private SpriteRenderer _spriteRenderer;
 
 	public const string ANIMATION_DELAY = "delay";

@@ -304,7 +304,7 @@ public class BalloonToucher : MonoBehaviour
 			MakeRainbows();
 
 			spawner.ResetPopDelay();
-			spawner.PopBalloons(_balloonsToPop);
+			spawner.PopBalloons(_balloonsToPop, true, Balloon.NORMAL_POP_POWER, 0f);
 
 			SpawnSpecials();
 			
@@ -362,7 +362,7 @@ public class BalloonToucher : MonoBehaviour
 	private void AddSpecialMoon()
 	{
 		Balloon colorBalloon = FindFirstColored(balloons);
-		_specialsToSpawn.Add(new SpawnData(BalloonTypes.moon, colorBalloon.balloonColor));
+		_specialsToSpawn.Add(new SpawnData(Balloon.SPECIAL_MOON, colorBalloon.balloonColor));
 	}
 
 	private void AddSpecialStar()
@@ -372,17 +372,17 @@ public class BalloonToucher : MonoBehaviour
 		
 		if (color == BalloonColors.rainbow)
 		{
-			_specialsToSpawn.Add(new SpawnData(BalloonTypes.rainbowStar, color));
+			_specialsToSpawn.Add(new SpawnData(Balloon.SPECIAL_RAINBOW_STAR, color));
 		}
 		else
 		{
-			_specialsToSpawn.Add(new SpawnData(BalloonTypes.star, color));
+			_specialsToSpawn.Add(new SpawnData(Balloon.SPECIAL_STAR, color));
 		}
 	}
 
 	private void AddSpecialSquare()
 	{
-		_specialsToSpawn.Add(new SpawnData(BalloonTypes.rainbow, BalloonColors.rainbow));
+		_specialsToSpawn.Add(new SpawnData(Balloon.SPECIAL_RAINBOW, BalloonColors.rainbow));
 	}
 
 	private List<Balloon> PopNormal()
@@ -460,26 +460,26 @@ public class BalloonToucher : MonoBehaviour
 
 			if (_lastBalloon != null)
 			{
-				if (_lastBalloon.type == BalloonTypes.regular)
+				if (_lastBalloon.type == Balloon.NORMAL)
 				{
 					bool spawns = false;
-					if (powerUpType == StateManager.PowerUp.clearBalloon)
+					if (powerUpType == StateManager.PowerUp.wand)
 					{
 						_lastBalloon.balloonColor = BalloonColors.clear;
 					}
 					else if(powerUpType == StateManager.PowerUp.rainbowBalloon)
 					{
-						spawner.SpawnSpecial(_lastBalloon.gridPosition, BalloonTypes.rainbow, BalloonColors.rainbow);
+						spawner.SpawnSpecial(_lastBalloon.gridPosition, Balloon.SPECIAL_RAINBOW, BalloonColors.rainbow);
 						spawns = true;
 					}
 					else if(powerUpType == StateManager.PowerUp.rainbowStar)
 					{
-						spawner.SpawnSpecial(_lastBalloon.gridPosition, BalloonTypes.star, BalloonColors.clear);
+						spawner.SpawnSpecial(_lastBalloon.gridPosition, Balloon.SPECIAL_STAR, BalloonColors.clear);
 						spawns = true;
 					}
 					else if(powerUpType == StateManager.PowerUp.rainbowMoon)
 					{
-						spawner.SpawnSpecial(_lastBalloon.gridPosition, BalloonTypes.moon, BalloonColors.clear);
+						spawner.SpawnSpecial(_lastBalloon.gridPosition, Balloon.SPECIAL_MOON, BalloonColors.clear);
 						spawns = true;
 					}
 					

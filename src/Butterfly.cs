@@ -13,7 +13,7 @@ public class Butterfly : Balloon
 		if (_anim)
 		{
 			_anim.SetBool("idle", true);
-			state = STATE_IDLE;
+			state = IDLE;
 		}
 	}
 
@@ -50,7 +50,7 @@ public class Butterfly : Balloon
 				float delay = _anim.GetFloat(ANIMATION_DELAY);
 				// While resting, a new idle delay between 4 and 7 is picked once the old one runs
 				// out.
-				if (delay <= 0 && state == STATE_IDLE)
+				if (delay <= 0 && state == IDLE)
 				{
 					_anim.SetFloat(ANIMATION_DELAY, Random.Range(4f,7f));
 				}

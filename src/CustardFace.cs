@@ -78,7 +78,7 @@ public class CSFacebook
 	{
 		// The body is parsed before success is checked, so a failed response is parsed as well.
 		Dictionary<string, object> profile = Json.Deserialize(e.data as string) as Dictionary<string, object>;
-		Debug.Log("profile retrieved: " + profile.ToString());
+		Debug.Log("profile retrieved: " + profile);
 		
 		if(e.success) {
 			_socialId = profile["id"] as string;
@@ -129,6 +129,31 @@ public class CSFacebook
 			RequestNextFriendPage(getFriendsUrl);
 		} else {
 			Debug.Log("Requesting friends from facebook failed: user not authenticated");
+		}
+	}
+	
+	/// <summary>
+	/// Opens the request dialog to the player's friends. The friends chosen there reach the callback
+	/// as a list of ids; a cancelled or failed dialog reports failure.
+	/// </summary>
+	public void ShowAskFriendsPopup(string title, string message, AskFriendsSuccessful onAskFriendsSuccessful)
+	{
+		_onAskFriendsSuccessful = onAskFriendsSuccessful;
+		FB.AppRequest(message, null, null, null, null, string.Empty, title, new Facebook.FacebookDelegate(OnAppRequestCompleted));
+	}
+	
+	private void OnAppRequestCompleted(FBResult result)
+	{
+		Dictionary<string, object> response = Json.Deserialize(result.Text) as Dictionary<string, object>;
+		object to = null;
+		if(string.IsNullOrEmpty(result.Error) && response != null && response.TryGetValue("to", out to)) {
+			List<string> friendIds = new List<string>();
+			foreach(object friendId in to as List<object>) {
+				friendIds.Add(friendId as string);
+			}
+			_onAskFriendsSuccessful(new CustardFaceEvent(true, string.Empty, friendIds));
+		} else {
+			_onAskFriendsSuccessful(new CustardFaceEvent(false, result.Error));
 		}
 	}
 	
@@ -327,7 +352,7 @@ public class CustardFace
 		{
 			Debug.Log("Requesting rewards for user " + _store.registration.memberName);
 			RewardRequester requester = new RewardRequester(_custardFaceURL, _store.registration);
-			requester.requestRewards();
+			requester.requestRewards(new RewardRequester.RewardsReceivedCallback(onRewardsReceived));
 		}
 		else
 		{
@@ -356,6 +381,7 @@ public class CustardFace
 	
 	public void ShowInviteFriendsPopup(string title, string message)
 	{
+		_csFacebook.ShowAskFriendsPopup(title, message, new CSFacebook.AskFriendsSuccessful(OnInviteFriendsSuccessful));
 	}
 	
 	private void OnInviteFriendsSuccessful(CustardFaceEvent e)

@@ -29,7 +29,7 @@ public class TutorialScorer : Scorer
 	public override void BalloonsWerePopped () {
 		// LoadLevelData cleared tutorial mode for "square". It comes back once a rainbow special
 		// exists.
-		if (winCondition == "square" && spawner.HasSpecialOfType(SpecialType.Rainbow)) {
+		if (winCondition == "square" && spawner.HasSpecialOfType(Balloon.SPECIAL_RAINBOW)) {
 			spawner.tutorialMode = true;
 		}
 	}
@@ -45,7 +45,7 @@ public class TutorialScorer : Scorer
 			// Copy the first rainbow balloon into a standalone sprite and hide the original, so
 			// the copy can move on its own.
 			foreach (Balloon balloon in spawner.balloons) {
-				if (balloon.type == SpecialType.Rainbow) {
+				if (balloon.type == Balloon.SPECIAL_RAINBOW) {
 					rainbowBalloon = new GameObject("tempRainbowBalloon");
 					SpriteRenderer oldSpriteRenderer = balloon.GetComponent<SpriteRenderer>();
 					SpriteRenderer templalateSpriteRenderer = rainbowBalloon.AddComponent<SpriteRenderer>();
