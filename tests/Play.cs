@@ -23,7 +23,8 @@ namespace Pop.Tests
 		public static StringWriter log;
 		public static string prefsPath;
 
-		/// <summary>Starts at the scene; the default is the real start, the splash.</summary>
+		/// <summary>Starts at the scene; the default is the real start, the splash. keepPrefs restarts the
+		/// game on the same device, with the same server.</summary>
 		public static void Start(string scene = "Splash", bool keepPrefs = false)
 		{
 			ResetStatics(typeof(StateManager).Assembly);
@@ -33,10 +34,14 @@ namespace Pop.Tests
 			if (!keepPrefs || prefsPath == null)
 				prefsPath = Path.Combine(Path.GetTempPath(), "pop-prefs-" + Guid.NewGuid().ToString("N") + ".json");
 			Environment.SetEnvironmentVariable("POP_PREFS", prefsPath);
-			if (server != null)
-				server.Dispose();
-			server = new StandInServer();
-			server.Start();
+			// A restart keeps the device's saved state and the server, which lives elsewhere.
+			if (!keepPrefs || server == null)
+			{
+				if (server != null)
+					server.Dispose();
+				server = new StandInServer();
+				server.Start();
+			}
 			log = new StringWriter();
 			EngineHost.log = log;
 			Game.Start(scene, server);

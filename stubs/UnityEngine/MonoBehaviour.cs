@@ -83,6 +83,7 @@ namespace UnityEngine
 		private IEnumerator _routine;
 		private object _waitingFor;
 		private float _resumeTime;
+		internal int steppedFrame;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -110,6 +111,7 @@ namespace UnityEngine
 
 		internal void Step()
 		{
+			steppedFrame = Time.frameCount;
 			try
 			{
 				if (!_routine.MoveNext())

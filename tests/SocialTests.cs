@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+namespace Pop.Tests
+{
+	/// <summary>Job 23: Facebook sign-in, registration, friends, highscores, pictures, ask and invite, rewards.</summary>
+	public class SocialTests
+	{
+		private static void SignIn()
+		{
+			Play.Do("tap FacebookConnectButton", "wait 1");
+		}
+
+		private static List<string> FriendNames()
+		{
+			List<string> names = new List<string>();
+			foreach (MemberVM friend in CustardFace.Instance.gameFriends)
+				names.Add(friend.name);
+			return names;
+		}
+
+		private static string Get(string path)
+		{
+			using (HttpClient client = new HttpClient())
+				return client.GetStringAsync(Play.server.BaseUrl + path).Result;
+		}
+
+		[Fact]
+		public void SigningInFromTheMainMenuJoinsOnceAndFetchesTheFriendsWhoPlay()
+		{
+			Play.Boot();
+			SignIn();
+			string screen = Play.Show();
+			Assert.DoesNotContain("FacebookConnectButton", screen);
+			Assert.Contains("CongratsContinueButton", screen);
+			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
+			Assert.Equal("Ann Lee", CustardFace.Instance.me.name);
+			Assert.Equal(new[] { "Ben Short", "Cara Mills", "Eve Park" }, FriendNames());
+			Assert.Contains("joinedSocial:google", Play.Events());
+			Play.Do("tap CongratsContinueButton");
+			Assert.DoesNotContain("CongratsContinueButton", Play.Show());
+
+			// The next session finds the registration on the device: no second reward.
+			Play.Do("quit");
+			Play.Start(keepPrefs: true);
+			Play.Do("wait 6");
+			SignIn();
+			Assert.DoesNotContain("CongratsContinueButton", Play.Show());
+			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
+			Assert.Equal(3, FriendNames().Count);
+		}
+
+		[Fact]
+		public void FriendsArriveOverSeveralPagesAndARefusedTokenReportsFailure()
+		{
+			Play.Boot();
+			Play.server.FriendsPageSize = 2;
+			SignIn();
+			// Eve is the fourth friend, on the second page.
+			Assert.Contains("Eve Park", FriendNames());
+
+			Play.server.RevokeTokens();
+			List<CustardFaceEvent> events = new List<CustardFaceEvent>();
+			CustardFace.Instance.OpenSession(events.Add);
+			Play.Do("wait 0.2");
+			Assert.False(events[events.Count - 1].success);
+			Assert.StartsWith("401", events[events.Count - 1].error);
+		}
+
+		[Fact]
+		public void AskAndInviteReachTheFriendsAndRewardsComeBack()
+		{
+			Play.Boot();
+			CustardFaceEvent rewards = null;
+			CustardFace.Instance.RequestRewards(delegate(CustardFaceEvent e) { rewards = e; });
+			Play.Do("wait 0.2");
+			// Before joining there is no registration for the server to find.
+			Assert.False(rewards.success);
+
+			SignIn();
+			CustardFace.Instance.ShowAskFriendsPopup("Lives", "Send me a life");
+			Play.Do("wait 0.5");
+			CustardFace.Instance.ShowInviteFriendsPopup("Pop", "Come and play");
+			Play.Do("wait 0.5");
+			string bensRewards = Get("/api/rewards/GetRewards?registrationId=reg-1002");
+			Assert.Contains("{\"socialId\":\"1001\",\"name\":\"Ann Lee\",\"action\":1}", bensRewards);
+			Assert.Contains("{\"socialId\":\"1001\",\"name\":\"Ann Lee\",\"action\":0}", bensRewards);
+
+			CustardFace.Instance.RequestRewards(delegate(CustardFaceEvent e) { rewards = e; });
+			Play.Do("wait 0.2");
+			Assert.True(rewards.success);
+			Assert.Contains("\"socialId\":\"1002\"", (string)rewards.data);
+			Assert.Contains("\"socialId\":\"1003\"", (string)rewards.data);
+		}
+
+		[Fact]
+		public void ProfilePicturesLoadOneAfterAnother()
+		{
+			Play.Boot();
+			SignIn();
+			List<MemberVM> loaded = new List<MemberVM>();
+			CustardFace.Instance.RequestProfilePictures(new List<MemberVM>(CustardFace.Instance.gameFriends), loaded.Add);
+			Play.Do("wait 0.5");
+			Assert.Equal(CustardFace.Instance.gameFriends, loaded);
+			Assert.Equal(MemberVM.PROFILE_SIZE, loaded[0].profileImage.width);
+		}
+	}
+}
