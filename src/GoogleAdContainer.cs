@@ -23,6 +23,7 @@ public class GoogleAdContainer : MonoBehaviour
         // first.
         if (StateManager.GetAds() && highestLevel > 4) 
 		{
+			showingBanner = true;
 			// Installs from this installer use AdsManager banners and never create an AdMob view.
 			if(AdsManager.instance.GetInstallerName() == "com.valdefen.android")
 			{

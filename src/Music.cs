@@ -26,6 +26,7 @@ public class Music
 		GameObject.DontDestroyOnLoad(gameObject);
 		source = gameObject.AddComponent<AudioSource>();
 		source.loop = true;
+		source.mute = StateManager.IsMusicMute();
 		clip = clipToPlay;
 		fadeIn = fadeInTime;
 		fadeOut = fadeOutTime;

@@ -68,6 +68,7 @@ public class TargetScreenController : MonoBehaviour
 				target = string.Format("{0:N0}", StateManager.currentLevel.highscore);
 				threeStar.SetActive(true);
 			}
+			targetValue.text = target;
 
 			// A "puzzle" objectiveIcon replaces whichever objective icon would otherwise be shown.
 			bool overrideIcons = StateManager.currentLevel.objectiveIcon == "puzzle";

@@ -1,34 +1,252 @@
-using System.Collections.Generic;
+using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Pop.Tests
 {
+	/// <summary>The main menu, the map, the target screen and the fullscreen ad screen.</summary>
 	public class MenuTests
 	{
-		private readonly ITestOutputHelper output;
-		public MenuTests(ITestOutputHelper output) { this.output = output; }
+		[Fact]
+		public void MainMenuOpensSettingsNoAdsAndTheMapWhoseFirstPlayOpensLevelOne()
+		{
+			Play.Boot();
+			Play.Do("tap SettingsButton");
+			Play.WaitFor("Settings");
+			Play.Do("wait 0.5", "tap ExitButton");
+			Play.WaitFor("MainMenu");
+			Play.Do("wait 0.5", "tap NoAdsButton");
+			Play.WaitFor("NoAds");
+			Play.Do("wait 0.5", "tap NoAdsCancelButton");
+			Play.WaitFor("MainMenu");
+			Play.Do("wait 0.5", "tap PlayButton");
+			Play.WaitFor("Map");
+			Play.WaitFor("TutorialScreen");
+			Assert.Equal(1, StateManager.levelNumber);
+			Assert.Equal("match2", StateManager.currentLevel.winCondition);
+			Assert.Contains("mainMenuPlayFirstTime:google", Play.Events());
+		}
 
 		[Fact]
-		public void Explore()
+		public void OnlyTheFirstPlayEverOpensLevelOneAndEscapeGoesBackThenQuits()
+		{
+			Play.Boot();
+			Play.Do("tap PlayButton");
+			Play.WaitFor("TutorialScreen");
+			Play.Do("quit");
+			Play.Start(keepPrefs: true);
+			Play.Do("wait 6", "tap PlayButton");
+			Play.WaitFor("Map");
+			Play.Do("wait 3");
+			Assert.Equal("Map", Application.loadedLevelName);
+			Play.Do("key Escape");
+			Play.WaitFor("MainMenu");
+			Play.Do("wait 0.5", "key Escape");
+			Assert.True(EngineHost.hasQuit);
+			Assert.Equal(2, PlayerPrefs.GetInt("plays"));
+		}
+
+		[Fact]
+		public void NoAdsButtonIsHiddenOnceAdsAreOff()
+		{
+			Play.Boot();
+			StateManager.SetAds(false);
+			Play.Do("tap SettingsButton");
+			Play.WaitFor("Settings");
+			Play.Do("wait 0.5", "tap ExitButton");
+			Play.WaitFor("MainMenu");
+			Play.Do("wait 0.5");
+			Assert.DoesNotContain("NoAdsButton", Play.Show());
+		}
+
+		[Fact]
+		public void MapButtonsShowLockNumberAndStarsAndAnOpenLevelLeadsToItsTargetScreen()
 		{
 			Play.Boot();
 			Won(3, 1);
-			StateManager.plays = 1;
-			Play.Do("tap PlayButton");
-			Play.WaitFor("Map");
-			Play.Do("wait 1");
-			output.WriteLine(Play.Show());
-			output.WriteLine(Camera.main.transform.position.ToString());
-			output.WriteLine(Play.Do("drag 600,480 500,480 400,480 300,480 200,480", "show"));
-			output.WriteLine(Camera.main.transform.position.ToString());
-			output.WriteLine(Play.Do("tap Level_2", "wait 1", "show"));
-			output.WriteLine(string.Join(",", Play.Events()));
-			output.WriteLine(Play.log.ToString().Length > 0 ? string.Join("\n", EngineHost.exceptions) : "");
+			ToMap();
+			string screen = Play.Show();
+			Assert.Contains("text LevelNumber: 3", screen);
+			Assert.DoesNotContain("text LevelNumber: 4", screen);
+			Assert.Equal(new[] { "Stars3", "Stars1", "Stars0", "StarsInactive" }, new[] { Stars(1), Stars(2), Stars(3), Stars(4) });
+			Assert.True(Level(4).inactiveImage.gameObject.activeSelf);
+			Play.Do("drag 400,384 300,384 200,384", "wait 1", "tap Level_3");
+			Play.WaitFor("TargetScreen");
+			Assert.Equal(3, StateManager.currentLevel.number);
+			Assert.Contains("mapLevelPressgoogle:0003", Play.Events());
 		}
 
-		private static void Won(params int[] stars)
+		[Fact]
+		public void DraggingScrollsTheMapWithinItsBoundsWithoutOpeningLevels()
+		{
+			Play.Boot();
+			Won(1, 1);
+			ToMap();
+			// The finger starts beside level 1 and is over it again when it lets go.
+			Play.Do("drag 420,384 320,384 220,384", "wait 1");
+			Assert.Equal("Map", Application.loadedLevelName);
+			Assert.Equal(1.5625f, CameraX, 3);
+			Play.Do("drag 220,300 320,300 420,300 520,300 620,300", "wait 1");
+			Assert.Equal(0f, CameraX);
+			for (int i = 0; i < 10; i++)
+				Play.Do("drag 620,300 520,300 420,300 320,300 220,300 120,300 20,300");
+			Assert.Equal(55.2f, CameraX, 3);
+			Play.Do("tap Level_20", "wait 1");
+			Assert.Equal("Map", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void MarkerWalksToTheNextLevelAndThenOpensIt()
+		{
+			Play.Boot();
+			Won(2, 2);
+			StateManager.levelNumber = 2;
+			ToMap();
+			LevelButton next = Level(3);
+			Assert.False(next.activeImage.gameObject.activeSelf);
+			Play.Do("wait 11");
+			Vector3 marker = GameObject.Find("MapMarker").transform.position;
+			Assert.Equal(next.transform.position + new Vector3(0f, 0.8f, -9f), marker);
+			Assert.Equal(marker.x, StateManager.mapMarkerX);
+			Assert.True(next.activeImage.gameObject.activeSelf);
+			Play.Do("tap MapMarker");
+			Play.WaitFor("TargetScreen");
+			Assert.Equal(3, StateManager.currentLevel.number);
+		}
+
+		[Fact]
+		public void NewStarsPopInOneByOneOverTheLevelJustWon()
+		{
+			Play.Boot();
+			Won(3, 2);
+			StateManager.lastStarBurstLevel = 2;
+			StateManager.currentLevel = new LevelData { number = 2, stars = 2 };
+			ToMap();
+			MapStarsController burst = Level(2).newStar2;
+			Assert.True(burst.gameObject.activeSelf);
+			Assert.False(Level(1).newStar3.gameObject.activeSelf);
+			Assert.Equal(-10, StateManager.lastStarBurstLevel);
+			Play.Do("wait 0.6");
+			Assert.Equal(new[] { true, false }, burst.stars.Select(s => s.activeSelf));
+			Play.Do("wait 1");
+			Assert.False(burst.gameObject.activeSelf);
+			Assert.True(Level(2).levelStars.starStates[3].gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TargetScreenShowsTheLevelItsTargetObjectiveAndMovesThenPlays()
+		{
+			Play.Boot();
+			Won(3, 3, 3);
+			OpenLevel(4);
+			string screen = Play.Show();
+			Assert.Contains("text LevelNumber: LEVEL 4", screen);
+			Assert.Contains("text TargetValue: 1,800", screen);
+			Assert.Contains("text ObjectiveText: Defrost Balloons", screen);
+			Assert.Contains("text MovesText: score 1800 in 22 moves", screen);
+			Assert.Equal(new[] { "frostedBalloon" }, Icons());
+			Play.Do("tap PlayButton");
+			Play.WaitFor("FullscreenAdScreen");
+			Play.WaitFor("GameBoard");
+		}
+
+		[Fact]
+		public void TargetScreenPicksTheObjectiveByTilePriorityAndTheNextStarTarget()
+		{
+			Play.Boot();
+			Target(new[] { "f%", "i1" }, 0, 10, 0, "100", "Free Butterflies", "score 100 in 10 moves", "butterfly");
+			Target(new[] { "f1", "ri" }, 1, 10, 0, "200", "Smash Ice-Cubes", "score 100 in 10 moves", "icedBalloon");
+			Target(new[] { "r3", "ff" }, 2, 0, 60, "300", "Defrost Balloons", "score 100 in 60 seconds", "frostedBalloon");
+			Assert.True(Play.Find<TargetScreenController>().twoStar.activeSelf);
+			Target(new[] { "r9" }, 3, 10, 0, "4,567", "Disarm Bombs", "score 100 in 10 moves", "bomb");
+			Assert.True(Play.Find<TargetScreenController>().threeStar.activeSelf);
+			Target(new[] { "rg" }, 0, 0, 45, "100", "score 100 points", "in 45 seconds", "time");
+			LevelData custom = Level(new[] { "r9" }, 0, 10, 0);
+			custom.objectiveIcon = "puzzle";
+			custom.objectiveText = "Clear the path";
+			custom.movesText = "any way you like";
+			Target(custom, "100", "Clear the path", "any way you like", "puzzle");
+		}
+
+		[Fact]
+		public void FullscreenAdScreenGoesStraightToTheBoardBeforeLevelSixOrWithAdsOff()
+		{
+			Play.Boot();
+			Won(3, 3, 3, 3);
+			OpenLevel(5);
+			Play.Do("tap PlayButton");
+			Play.WaitFor("GameBoard");
+			StateManager.currentLevel = Level(new[] { "rg" }, 0, 10, 0);
+			StateManager.currentLevel.number = 6;
+			StateManager.SetAds(false);
+			EngineHost.LoadScene("FullscreenAdScreen");
+			Play.WaitFor("GameBoard");
+			Assert.DoesNotContain("adFinishedgoogle", Play.Events());
+		}
+
+		[Fact]
+		public void FromLevelSixAFullscreenAdPlaysBeforeTheBoardEvenIfItFails()
+		{
+			Play.Boot();
+			Won(3, 3, 3, 3, 3);
+			OpenLevel(6);
+			UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Failed;
+			StateManager.timeSinceLastAd = 50f;
+			Play.Do("tap PlayButton");
+			Play.WaitFor("FullscreenAdScreen");
+			Play.WaitFor("GameBoard");
+			Assert.Contains("adFinishedgoogle", Play.Events());
+			Assert.True(StateManager.timeSinceLastAd < 2f);
+		}
+
+		[Fact]
+		public void BannersFromLevelFiveFallBackToTheHouseAdWhenNoBannerLoads()
+		{
+			Play.Start();
+			Environment.SetEnvironmentVariable("POP_ADS_FILL", "0");
+			Play.Do("wait 6");
+			Assert.IsType<UnityAdsManager>(AdsManager.instance);
+			Won(3, 3, 3, 3);
+			ToMap();
+			Assert.DoesNotContain("HouseAd", Play.Show());
+			Won(3, 3, 3, 3, 3);
+			Play.Do("key Escape");
+			Play.WaitFor("MainMenu");
+			Play.Do("wait 0.5");
+			Assert.Contains("HouseAd", Play.Show());
+		}
+
+		[Fact]
+		public void TheValdeFenInstallerGetsGoogleInterstitialsAndNoPurchaseButtons()
+		{
+			Play.Start();
+			Environment.SetEnvironmentVariable("POP_INSTALLER", "com.valdefen.android");
+			Play.Do("wait 6");
+			Assert.IsType<ValdeFenAdsManager>(AdsManager.instance);
+			Assert.DoesNotContain("NoAdsButton", Play.Show());
+			Play.Do("tap SettingsButton");
+			Play.WaitFor("Settings");
+			Play.Do("wait 0.5");
+			Assert.DoesNotContain("RestoreButton", Play.Show());
+			Play.Do("tap ExitButton");
+			Play.WaitFor("MainMenu");
+			Won(3, 3, 3, 3, 3);
+			OpenLevel(6);
+			Assert.DoesNotContain("BuyButton", Play.Do("tap WandButton", "show"));
+			Play.Do("tap PlayButton");
+			Play.WaitFor("FullscreenAdScreen");
+			Play.WaitFor("GameBoard");
+			Assert.Contains("adFinishedgoogle", Play.Events());
+		}
+
+		private static float CameraX
+		{
+			get { return Camera.main.transform.position.x; }
+		}
+
+		/// <summary>Levels 1, 2, ... won with these stars, as the win screen saves them.</summary>
+		internal static void Won(params int[] stars)
 		{
 			for (int i = 0; i < stars.Length; i++)
 			{
@@ -36,6 +254,61 @@ namespace Pop.Tests
 				StateManager.UpdateResultsForCurrentLevel();
 			}
 			StateManager.currentLevel = null;
+		}
+
+		/// <summary>From the main menu to the map, as someone who has played before.</summary>
+		internal static void ToMap()
+		{
+			StateManager.plays = Math.Max(StateManager.plays, 1);
+			Play.Do("tap PlayButton");
+			Play.WaitFor("Map");
+			Play.Do("wait 0.2");
+		}
+
+		/// <summary>Taps an open level on the map, which starts centred on it.</summary>
+		internal static void OpenLevel(int number)
+		{
+			StateManager.levelNumber = number;
+			ToMap();
+			Play.Do("tap Level_" + number);
+			Play.WaitFor("TargetScreen");
+			Play.Do("wait 0.5");
+		}
+
+		private static LevelButton Level(int number)
+		{
+			return GameObject.Find("Level_" + number).GetComponent<LevelButton>();
+		}
+
+		private static string Stars(int number)
+		{
+			return Level(number).levelStars.starStates.Single(s => s.gameObject.activeSelf).name;
+		}
+
+		private static string[] Icons()
+		{
+			return Play.Find<TargetScreenController>().objectiveIcons.Where(i => i.activeSelf).Select(i => i.name).ToArray();
+		}
+
+		private static LevelData Level(string[] rows, int stars, int moves, int time)
+		{
+			return new LevelData { number = 7, rows = rows, stars = stars, highscore = 4567, moves = moves, time = time, targets = new[] { 100, 200, 300 } };
+		}
+
+		private static void Target(string[] rows, int stars, int moves, int time, string target, string objective, string movesText, string icon)
+		{
+			Target(Level(rows, stars, moves, time), target, objective, movesText, icon);
+		}
+
+		private static void Target(LevelData level, string target, string objective, string movesText, string icon)
+		{
+			StateManager.currentLevel = level;
+			EngineHost.LoadScene("TargetScreen");
+			string screen = Play.Do("wait 0.1", "show");
+			Assert.Contains("text TargetValue: " + target + "\n", screen);
+			Assert.Contains("text ObjectiveText: " + objective + "\n", screen);
+			Assert.Contains("text MovesText: " + movesText + "\n", screen);
+			Assert.Equal(new[] { icon }, Icons());
 		}
 	}
 }
