@@ -96,6 +96,51 @@ namespace Pop.Tests
 		}
 
 		[Fact]
+		public void TheMapShowsEachPlayingFriendsPortraitAtTheFriendsLevel()
+		{
+			Play.Start();
+			PlayerPrefs.SetInt("plays", 1);
+			Play.Do("wait 6");
+			SignIn();
+			Play.Do("tap PlayButton", "wait 1");
+			Assert.Equal("Map", Application.loadedLevelName);
+
+			List<Vector3> portraits = new List<Vector3>();
+			foreach (GameObject go in EngineHost.sceneObjects)
+			{
+				if (go.name == "FriendPortrait(Clone)" && go.activeSelf)
+					portraits.Add(go.transform.position);
+			}
+			// Ben is at Pop 003 and Cara at Pop 005; Eve has no level yet.
+			Assert.Equal(2, portraits.Count);
+			Vector3 offset = new Vector3(-0.3f, 0.4f, -9f);
+			Assert.Contains(GameObject.Find("Level_3").transform.position + offset, portraits);
+			Assert.Contains(GameObject.Find("Level_5").transform.position + offset, portraits);
+		}
+
+		[Fact]
+		public void TheTargetScreenListsFriendsScoresBestFirstOnlyWhenSignedIn()
+		{
+			Play.Boot();
+			StateManager.currentLevel = new LevelData { number = 4, moves = 20, targets = new[] { 100, 200, 300 }, rows = new[] { "...", "...", "..." } };
+			EngineHost.LoadScene("TargetScreen");
+			Play.Do("wait 0.5");
+			Assert.DoesNotContain("SocialName", Play.Show());
+
+			EngineHost.LoadScene("MainMenu");
+			SignIn();
+			StateManager.currentLevel.highscore = 2000;
+			EngineHost.LoadScene("TargetScreen");
+			Play.Do("wait 0.5");
+			string screen = Play.Show();
+			Assert.Contains("text SocialName1: Cara M.", screen);
+			Assert.Contains("text SocialScore1: 2,750", screen);
+			Assert.Contains("text SocialRank2: 2", screen);
+			Assert.Contains("text SocialName2: Ann L.", screen);
+			Assert.Contains("text SocialScore2: 2,000", screen);
+		}
+
+		[Fact]
 		public void ProfilePicturesLoadOneAfterAnother()
 		{
 			Play.Boot();
