@@ -736,6 +736,8 @@ public class BalloonToucher : MonoBehaviour
 			
 			if (_balloonLinks.Count > 0)
 			{
+				PopBalloons ();
+
 				//check for first move
                 if (_firstMove)
                 {
@@ -750,7 +752,6 @@ public class BalloonToucher : MonoBehaviour
 					_firstMove = false;
                 }
 
-				PopBalloons ();
 				spawner.OnTurnEnd();
 			}
 			

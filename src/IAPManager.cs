@@ -278,6 +278,10 @@ public class IAPManager : MonoBehaviour {
 	void OnPurchaseFailed(string sku)
 	{
 		Debug.Log("purchase failed: " + sku);
+		if (_OnPurchaseCancelled != null)
+		{
+			_OnPurchaseCancelled(GetIAPBySKU(sku));
+		}
 	}
 	void OnPurchaseSuccessful(string sku)
 	{

@@ -133,9 +133,14 @@ namespace Pop.Tests
 			Play.Do("wait 6", "tap NoAdsButton");
 			Play.WaitFor("NoAds");
 			Assert.Contains("text AdsPrice: €4.49", Play.Do("wait 0.5", "show"));
-			Assert.Contains("NoAdsBuyButton", Play.Do("tap NoAdsBuyButton", "wait 0.5", "show"));
+			// Unpaid, the purchase is cancelled and the screen goes back to the menu.
+			Play.Do("tap NoAdsBuyButton");
+			Play.WaitFor("MainMenu");
 			Assert.True(StateManager.GetAds());
 			StoreStandIn.MarkPaid(IAPManager.SKU_ADS);
+			Play.Do("tap NoAdsButton");
+			Play.WaitFor("NoAds");
+			Play.Do("wait 0.5");
 			string thanks = Play.Do("tap NoAdsBuyButton", "wait 0.5", "show");
 			Assert.Contains("tap: ThanksButton", thanks);
 			Assert.False(StateManager.GetAds());

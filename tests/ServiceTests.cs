@@ -23,9 +23,11 @@ namespace Pop.Tests
 			Assert.Equal("$3.99", store.GetIAPBySKU(IAPManager.SKU_ADS).price);
 
 			List<PopIAPData> completed = new List<PopIAPData>();
-			store.Purchase(store.GetIAPBySKU(WAND), completed.Add, completed.Add);
+			List<PopIAPData> cancelled = new List<PopIAPData>();
+			store.Purchase(store.GetIAPBySKU(WAND), completed.Add, cancelled.Add);
 			Play.Do("wait 0.5");
 			Assert.Empty(completed);
+			Assert.Single(cancelled);
 			Assert.Equal(0, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
 
 			StoreStandIn.MarkPaid(WAND);
