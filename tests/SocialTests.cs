@@ -141,6 +141,22 @@ namespace Pop.Tests
 		}
 
 		[Fact]
+		public void AWinSendsTheHighscoreWhenSignedInAndTheWinScreenRanksIt()
+		{
+			Play.Boot();
+			SignIn();
+			StateManager.currentLevel = new LevelData { number = 1, lastScore = 1800, highscore = 1800, stars = 1, targets = new[] { 1000, 2000, 3000 } };
+			EngineHost.LoadScene("WinScreen");
+			Play.Do("wait 0.5");
+			string screen = Play.Show();
+			Assert.Contains("text SocialName1: Cara M.", screen);
+			Assert.Contains("text SocialName2: Ann L.", screen);
+			Assert.Contains("text SocialScore2: 1,800", screen);
+			Assert.Contains("text SocialName3: Ben S.", screen);
+			Assert.Contains("{\"socialId\":\"1001\",\"score\":1800", Get("/api/highscores/GetHighscores?levelName=Pop%20001&registrationId=reg-1002"));
+		}
+
+		[Fact]
 		public void ProfilePicturesLoadOneAfterAnother()
 		{
 			Play.Boot();

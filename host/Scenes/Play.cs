@@ -43,15 +43,17 @@ namespace Pop.Host
 			GameBoardModeText mode = Build.Add<GameBoardModeText>("GameBoardModeText");
 			mode.movesLeft = Build.Image("MovesLeft", mode.gameObject, 3.8f, 7.1f);
 			mode.timeLeft = Build.Image("TimeLeft", mode.gameObject, 3.8f, 7.1f);
-			// Made before the scorer: the scorer's Start sets the moves, which needs MovesText's Start first.
+			// Made before the scorer: the scorer's Start sets the moves and the bar, which need
+			// MovesText's and ScoreBar's Start first.
 			MovesText moves = Build.Text("MovesText", null, 3.8f, 6.5f).gameObject.AddComponent<MovesText>();
 			moves.gameObject.AddComponent<Animator>();
+			ScoreBar bar = Build.Image("ScoreBar", null, 0f, 5.9f).AddComponent<ScoreBar>();
 
 			Scorer scorer = Build.Add<Scorer>("Scorer");
 			scorer.movesText = moves;
 			scorer.scoreText = Build.Text("ScoreText", null, 0f, 6.8f).gameObject.AddComponent<ScoreText>();
 			scorer.gameModeText = Build.Text("GameModeText", null, 3.8f, 7.1f, "", -0.1f);
-			scorer.scoreBar = Build.Image("ScoreBar", null, 0f, 5.9f).AddComponent<ScoreBar>();
+			scorer.scoreBar = bar;
 			scorer.voiceOverController = VoiceOvers();
 			scorer.outOfMovesPrefab = OutOfMovesScreen();
 			scorer.backgroundMusic = Music("music_game");
