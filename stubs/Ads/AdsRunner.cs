@@ -1,16 +1,13 @@
 // Stand-in helper for the ad SDKs (Unity Ads and Google Mobile Ads): a hidden object that runs
 // their callbacks on a later frame and hosts their coroutines, as the real services deliver them.
 using System;
-using System.Collections.Generic;
+using System.Collections;
 
 namespace UnityEngine.Advertisements
 {
 	internal class AdsRunner : MonoBehaviour
 	{
 		private static AdsRunner instance;
-
-		// Each action with the frame it was queued in; it runs in the first Update after that frame.
-		private List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
 
 		public static AdsRunner Get()
 		{
@@ -25,25 +22,13 @@ namespace UnityEngine.Advertisements
 
 		public static void Later(Action action)
 		{
-			Get().queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+			Get().StartCoroutine(NextFrame(action));
 		}
 
-		void Update()
+		private static IEnumerator NextFrame(Action action)
 		{
-			int i = 0;
-			while (i < queue.Count)
-			{
-				if (queue[i].Key < Time.frameCount)
-				{
-					Action action = queue[i].Value;
-					queue.RemoveAt(i);
-					action();
-				}
-				else
-				{
-					i++;
-				}
-			}
+			yield return null;
+			action();
 		}
 	}
 }

@@ -41,15 +41,9 @@ namespace Facebook
 
 		private IEnumerator LoginRoutine(FacebookDelegate callback)
 		{
-			int callFrame = Time.frameCount;
 			string user = Environment.GetEnvironmentVariable("POP_FB_USER") ?? "";
 			WWW www = new WWW(graphUrl + "/oauth/login?user=" + Uri.EscapeDataString(user));
 			yield return www;
-			while (Time.frameCount == callFrame)
-			{
-				// The answer never arrives in the frame of the call.
-				yield return null;
-			}
 
 			string error = www.error;
 			string token = null;
@@ -89,7 +83,8 @@ namespace Facebook
 		// The dialog selects the given recipients, or else every friend of the signed-in user.
 		private IEnumerator AppRequestRoutine(string[] to, FacebookDelegate callback)
 		{
-			int callFrame = Time.frameCount;
+			// The answer never arrives in the frame of the call.
+			yield return null;
 			List<object> selected = new List<object>();
 			string error = null;
 			if (!isLoggedIn)
@@ -131,11 +126,6 @@ namespace Facebook
 				}
 			}
 
-			while (Time.frameCount == callFrame)
-			{
-				// The answer never arrives in the frame of the call.
-				yield return null;
-			}
 			FBResult result;
 			if (error != null)
 			{

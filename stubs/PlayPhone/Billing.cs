@@ -1,6 +1,8 @@
 // Stand-in for the PlayPhone billing SDK: a store that answers without payment. Purchases fail and
-// restores find nothing unless a test marked the billing ID paid; answers come on the next frame.
+// restores find nothing unless a test marked the billing ID paid; answers come on the next frame,
+// delivered to the PlayPhoneHelper object.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,7 +36,7 @@ namespace PlayPhone
 		{
 			if (!paid.Contains(billingId))
 			{
-				BillingRunner.Later(delegate
+				Later(delegate
 				{
 					if (OnError != null)
 					{
@@ -48,7 +50,7 @@ namespace PlayPhone
 				owned.Add(billingId);
 			}
 			PurchaseDetails details = Details(billingId);
-			BillingRunner.Later(delegate
+			Later(delegate
 			{
 				if (OnSuccess != null)
 				{
@@ -62,7 +64,7 @@ namespace PlayPhone
 			foreach (string billingId in owned)
 			{
 				PurchaseDetails details = Details(billingId);
-				BillingRunner.Later(delegate
+				Later(delegate
 				{
 					if (OnRestore != null)
 					{
@@ -70,6 +72,23 @@ namespace PlayPhone
 					}
 				});
 			}
+		}
+
+		// Each answer goes, on the next frame, to the object named PlayPhoneHelper, as the SDK's
+		// native callbacks do.
+		private static void Later(Action answer)
+		{
+			GameObject helper = GameObject.Find("PlayPhoneHelper");
+			if (helper != null)
+			{
+				helper.GetComponent<MonoBehaviour>().StartCoroutine(NextFrame(answer));
+			}
+		}
+
+		private static IEnumerator NextFrame(Action answer)
+		{
+			yield return null;
+			answer();
 		}
 
 		private static PurchaseDetails Details(string billingId)
@@ -80,43 +99,6 @@ namespace PlayPhone
 			details.ItemId = "";
 			details.Id = billingId;
 			return details;
-		}
-	}
-
-	// Runs the billing answers on the first frame after they were queued, on a hidden object.
-	internal class BillingRunner : MonoBehaviour
-	{
-		private static BillingRunner instance;
-
-		private List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
-
-		public static void Later(Action action)
-		{
-			if (instance == null)
-			{
-				GameObject runnerObject = new GameObject("PlayPhoneStandInRunner");
-				DontDestroyOnLoad(runnerObject);
-				instance = runnerObject.AddComponent<BillingRunner>();
-			}
-			instance.queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-		}
-
-		void Update()
-		{
-			int i = 0;
-			while (i < queue.Count)
-			{
-				if (queue[i].Key < Time.frameCount)
-				{
-					Action action = queue[i].Value;
-					queue.RemoveAt(i);
-					action();
-				}
-				else
-				{
-					i++;
-				}
-			}
 		}
 	}
 }

@@ -5,16 +5,9 @@ using GoogleMobileAds.Common;
 
 namespace GoogleMobileAds.Api
 {
-	public class BannerView : IAdListener
+	public class BannerView : AdView
 	{
 		private IGoogleMobileAdsBannerClient client;
-
-		public event EventHandler<EventArgs> AdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
-		public event EventHandler<EventArgs> AdOpened;
-		public event EventHandler<EventArgs> AdClosing;
-		public event EventHandler<EventArgs> AdClosed;
-		public event EventHandler<EventArgs> AdLeftApplication;
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
@@ -40,56 +33,6 @@ namespace GoogleMobileAds.Api
 		public void Destroy()
 		{
 			client.DestroyBannerView();
-		}
-
-		void IAdListener.FireAdLoaded()
-		{
-			if (AdLoaded != null)
-			{
-				AdLoaded(this, EventArgs.Empty);
-			}
-		}
-
-		void IAdListener.FireAdFailedToLoad(string message)
-		{
-			if (AdFailedToLoad != null)
-			{
-				AdFailedToLoadEventArgs args = new AdFailedToLoadEventArgs();
-				args.Message = message;
-				AdFailedToLoad(this, args);
-			}
-		}
-
-		void IAdListener.FireAdOpened()
-		{
-			if (AdOpened != null)
-			{
-				AdOpened(this, EventArgs.Empty);
-			}
-		}
-
-		void IAdListener.FireAdClosing()
-		{
-			if (AdClosing != null)
-			{
-				AdClosing(this, EventArgs.Empty);
-			}
-		}
-
-		void IAdListener.FireAdClosed()
-		{
-			if (AdClosed != null)
-			{
-				AdClosed(this, EventArgs.Empty);
-			}
-		}
-
-		void IAdListener.FireAdLeftApplication()
-		{
-			if (AdLeftApplication != null)
-			{
-				AdLeftApplication(this, EventArgs.Empty);
-			}
 		}
 	}
 }

@@ -35,12 +35,8 @@ namespace UnityEngine.Advertisements.HTTPLayer
 			while (true)
 			{
 				Task<HttpResponseMessage> task = httpClient.SendAsync(CreateMessage());
-				int sentFrame = Time.frameCount;
-				while (Time.frameCount == sentFrame)
-				{
-					// The answer never arrives in the frame the request was sent in.
-					yield return null;
-				}
+				// The answer arrives on the next frame.
+				yield return null;
 				HTTPResponse response = Collect(task);
 				if (!response.error || attempt >= delays.Length)
 				{
