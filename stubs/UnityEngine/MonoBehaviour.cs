@@ -41,15 +41,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in EngineHost.coroutines)
-			{
-				if (c.owner == this)
-					c.finished = true;
-			}
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);

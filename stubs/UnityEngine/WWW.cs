@@ -45,7 +45,6 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return _done || _request.IsCompleted; } }
 		public byte[] bytes { get { WaitUntilDone(); return _bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
