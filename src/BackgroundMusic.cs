@@ -24,6 +24,8 @@ public class BackgroundMusic : MonoBehaviour
 	void Start () 
 	{
 		bool alreadyPlaying = false;
+		// Tracks whose source is gone are dropped first, as Update does.
+		_sources.RemoveAll(music => music.source == null || music.gameObject == null);
 		// Tracks are matched by clip name: a track already playing keeps playing across scenes,
 		// and every other track fades out.
 		foreach(Music music in _sources)

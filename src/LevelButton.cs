@@ -55,6 +55,10 @@ public class LevelButton : MonoBehaviour {
 
 	private void LoadSaveData()
 	{
+		if(_levelData == null)
+			return;
+		_levelData.stars = StateManager.GetStarCountForLevel(levelNumber);
+		_levelData.highscore = StateManager.GetHighscoreForLevel(levelNumber);
 	}
 
 	private bool _active = false;
@@ -101,6 +105,7 @@ public class LevelButton : MonoBehaviour {
 			if(levelNumber < LevelDataParser.levels.Count)
 			{
 				_levelData = LevelDataParser.levels[levelNumber];
+				LoadSaveData();
 				ShowActive(true);
 			}
 			if(tutorialNumber >= 0 && tutorialNumber < LevelDataParser.tutorials.Count)

@@ -85,8 +85,8 @@ public class PowerUpButton : MonoBehaviour {
             // previous button.
             if (AdsManager.instance.GetInstallerName() != "com.valdefen.android")
             {
-                purchaseOverlay.Show();
                 purchaseOverlay.SetType(type);
+                purchaseOverlay.Show();
                 // Touch input is switched off and any armed power-up cleared while the overlay is
                 // open.
                 balloonToucher.gameObject.SetActive(false);

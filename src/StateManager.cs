@@ -254,9 +254,10 @@ public static class StateManager
 	{
 		if (currentLevel != null)
 		{
-			// highestLevel is raised even for special levels with negative numbers; those are then
-			// skipped.
-			highestLevel = Mathf.Max(currentLevel.number, highestLevel);
+			// highestLevel is raised only for a won level, even a special one with a negative number;
+			// those are then skipped.
+			if (currentLevel.stars > 0)
+				highestLevel = Mathf.Max(currentLevel.number, highestLevel);
 			if (currentLevel.number < 0)
 			{
 				//this is not a normal level

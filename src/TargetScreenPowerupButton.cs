@@ -27,8 +27,8 @@ public class TargetScreenPowerupButton : MonoBehaviour
 	{
 		// Purchasing is turned off for builds from this installer.
 		if (AdsManager.instance.GetInstallerName() != "com.valdefen.android") {
-			buyPowerUpOverlay.Show();
 			buyPowerUpOverlay.SetType(type);
+			buyPowerUpOverlay.Show();
 		}
 	}
 }

@@ -150,7 +150,7 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void LoseScreenSaysWhyShowsStarsEarnedAndOffersRetryOrTheMap()
+		public void LoseScreenSaysWhyShowsStarsEarnedAndOffersRetryWithTheMusicOrTheMap()
 		{
 			Play.Boot();
 			// Level 6 (so Retry passes the fullscreen ad) with two ice cubes that stay: lost with two
@@ -172,7 +172,9 @@ namespace Pop.Tests
 			Play.Do("tap RetryButton");
 			Play.WaitFor("FullscreenAdScreen");
 			Play.WaitFor("GameBoard");
-			Play.Do("wait 0.5", "drag 0,0 1,0");
+			Play.Do("wait 0.5");
+			Assert.True(GameObject.Find("music_game_bgm").GetComponent<AudioSource>().isPlaying);
+			Play.Do("drag 0,0 1,0");
 			Play.WaitFor("LoseScreen");
 			Play.Do("tap GameOverText");
 			Play.WaitFor("Map");

@@ -116,6 +116,25 @@ namespace Pop.Tests
 		}
 
 		[Fact]
+		public void AfterALossTheMarkerStaysAndTheNextLevelStaysShut()
+		{
+			Play.Boot();
+			Won(3, 3);
+			StateManager.levelNumber = 3;
+			StateManager.currentLevel = new LevelData { number = 3, lastScore = 100, targets = new[] { 1500, 3000, 4500 } };
+			EngineHost.LoadScene("LoseScreen");
+			Play.Do("wait 3", "tap GameOverText");
+			Play.WaitFor("Map");
+			Play.Do("wait 11");
+			Assert.Equal(2, StateManager.highestLevel);
+			Assert.Equal(Level(3).transform.position + new Vector3(0f, 0.8f, -9f), GameObject.Find("MapMarker").transform.position);
+			Assert.True(Level(4).inactiveImage.gameObject.activeSelf);
+			Play.Do("tap MapMarker");
+			Play.WaitFor("TargetScreen");
+			Assert.Equal(3, StateManager.currentLevel.number);
+		}
+
+		[Fact]
 		public void NewStarsPopInOneByOneOverTheLevelJustWon()
 		{
 			Play.Boot();
@@ -149,6 +168,21 @@ namespace Pop.Tests
 			Play.Do("tap PlayButton");
 			Play.WaitFor("FullscreenAdScreen");
 			Play.WaitFor("GameBoard");
+		}
+
+		[Fact]
+		public void AfterARestartTheTargetScreenAndTheFriendsPaneShowTheSavedBest()
+		{
+			Play.Boot();
+			Won(3, 3, 1);
+			Play.Do("quit");
+			Play.Start(keepPrefs: true);
+			Play.Do("wait 6", "tap FacebookConnectButton", "wait 1", "tap CongratsContinueButton");
+			OpenLevel(3);
+			string screen = Play.Show();
+			Assert.Contains("text TargetValue: 3,000\n", screen);
+			Assert.True(Play.Find<TargetScreenController>().oneStar.activeSelf);
+			Assert.Contains("text SocialScore1: 3,000\ntext SocialRank1: 1\ntext SocialName1: Ann L.\n", screen);
 		}
 
 		[Fact]

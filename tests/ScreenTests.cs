@@ -42,6 +42,7 @@ namespace Pop.Tests
 			Assert.Equal("buyRainbowStarLocked", Play.Find<PurchasePowerupOverlayController>().iconRenderer.sprite.name);
 			Assert.Equal("RainbowStarButtonInactive", GameObject.Find("RainbowStarButton").GetComponent<SpriteRenderer>().sprite.name);
 			Assert.DoesNotContain("CancelButton", Play.Do("tap CancelButton", "show"));
+			Assert.Contains("purchasePowerupScreenShowngoogle:rainbowStar", Play.Events());
 			Assert.Contains("purchasePowerupCancelgoogle:rainbowStar", Play.Events());
 			StateManager.SetPowerUpLocked(StateManager.PowerUp.rainbowStar, false);
 			StoreStandIn.MarkPaid(IAPManager.SKU_MAGIC_STAR);
