@@ -63,6 +63,10 @@ namespace Pop.Host
 				case "quit":
 					EngineHost.Quit();
 					break;
+				case "pause":
+				case "resume":
+					EngineHost.Pause(words[0] == "pause");
+					break;
 				default:
 					output.WriteLine("unknown command: " + words[0]);
 					break;

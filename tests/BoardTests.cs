@@ -280,8 +280,9 @@ namespace Pop.Tests
 			Assert.Contains("0 | y  y  g  b \n", Grid());
 			Play.Do("key Escape", "wait 0.1");
 			Assert.Contains("ContinueButton", Play.Show());
-			Play.Do("key Escape", "wait 0.1");
-			Assert.DoesNotContain("ContinueButton", Play.Show());
+			// Escape closes the overlay with the settings panel it holds.
+			Play.Do("tap QuitSettingsButton", "wait 0.1", "key Escape", "wait 0.1");
+			Assert.Contains("tap: BackButton, PowerUpsButton\n", Play.Show());
 		}
 
 		[Fact]

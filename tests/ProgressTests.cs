@@ -21,12 +21,15 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void PausingSavesPowerUpsAndLocks()
+		public void PausingSavesPowerUpsAndLocksAndResumingSendsTheSessionTime()
 		{
 			Play.Boot();
 			StateManager.AddToPowerUpCount(StateManager.PowerUp.wand, 2);
 			StateManager.SetPowerUpLocked(StateManager.PowerUp.rainbowStar, false);
-			EngineHost.Pause(true);
+			Play.Do("pause");
+			Assert.False(EngineHost.hasQuit);
+			Play.Do("resume");
+			Assert.Contains("sessionTimegoogle", Play.Events());
 
 			Play.Start(keepPrefs: true);
 			Play.Do("wait 1");

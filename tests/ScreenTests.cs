@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using OnePF;
 using UnityEngine;
 using Xunit;
@@ -185,6 +186,22 @@ namespace Pop.Tests
 			Play.Do("wait 1");
 			Assert.Equal("CustardFaceTester", Application.loadedLevelName);
 			Assert.Equal(exceptions, EngineHost.exceptions.Count);
+		}
+
+		[Fact]
+		public void TheDemoScenesStartedByThemselvesQuitLeavingTheSavedGameAsItWas()
+		{
+			Play.Boot();
+			StateManager.highestLevel = 9;
+			Play.Do("quit");
+			string saved = File.ReadAllText(Play.prefsPath);
+			foreach (string scene in new[] { "GA_Example", "CustardFaceTester" })
+			{
+				Play.Start(scene, keepPrefs: true);
+				Play.Do("wait 1", "quit");
+				Assert.Empty(EngineHost.exceptions);
+				Assert.Equal(saved, File.ReadAllText(Play.prefsPath));
+			}
 		}
 
 		[Fact]

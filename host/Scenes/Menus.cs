@@ -140,14 +140,14 @@ namespace Pop.Host
 		private static void Settings()
 		{
 			Common();
-			SettingsPanel(SettingsOverlayController.SettingsMode.SCREEN, 0f);
+			SettingsPanel(SettingsOverlayController.SettingsMode.SCREEN, null, 0f);
 			Music("music_menu");
 		}
 
 		private static void NoAds()
 		{
 			Common();
-			NoAdsPanel(NoAdsOverlayController.NoAdsMode.SCREEN, 0f);
+			NoAdsPanel(NoAdsOverlayController.NoAdsMode.SCREEN, null, 0f);
 		}
 
 		private static void PowerUpUnlocked()
@@ -172,7 +172,7 @@ namespace Pop.Host
 		/// <summary>The analytics demo: a ball falls towards the floor unless the paddle (arrow keys) is under it.</summary>
 		private static void GA_Example()
 		{
-			Common();
+			Common(false);
 			GameObject ball = Build.Object("Ball", (Transform)null, 0f, 4f);
 			ball.AddComponent<Rigidbody>();
 			ball.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 1f);
@@ -192,7 +192,7 @@ namespace Pop.Host
 
 		private static void CustardFaceTester()
 		{
-			Common();
+			Common(false);
 			Build.Add<global::CustardFaceTester>("CustardFaceTester");
 		}
 
@@ -252,9 +252,9 @@ namespace Pop.Host
 		}
 
 		/// <summary>Music and sound toggles, restore purchases, Facebook connect and exit.</summary>
-		private static SettingsOverlayController SettingsPanel(SettingsOverlayController.SettingsMode mode, float z)
+		private static SettingsOverlayController SettingsPanel(SettingsOverlayController.SettingsMode mode, GameObject parent, float z)
 		{
-			GameObject go = Build.Object("SettingsPanel", (Transform)null, 0f, 0f, z);
+			GameObject go = Build.Object("SettingsPanel", parent, 0f, 0f, z);
 			SettingsOverlayController settings = go.AddComponent<SettingsOverlayController>();
 			settings.mode = mode;
 			settings.exitButton = Build.Button<ButtonWithDelegate>("ExitButton", go, 0f, -4f, -0.1f);
@@ -277,9 +277,9 @@ namespace Pop.Host
 		}
 
 		/// <summary>The offer to turn ads off, with its thanks once bought.</summary>
-		private static NoAdsOverlayController NoAdsPanel(NoAdsOverlayController.NoAdsMode mode, float z)
+		private static NoAdsOverlayController NoAdsPanel(NoAdsOverlayController.NoAdsMode mode, GameObject parent, float z)
 		{
-			GameObject go = Build.Object("NoAdsPanel", (Transform)null, 0f, 0f, z);
+			GameObject go = Build.Object("NoAdsPanel", parent, 0f, 0f, z);
 			NoAdsOverlayController noAds = go.AddComponent<NoAdsOverlayController>();
 			noAds.mode = mode;
 			noAds.defaultOverlay = Build.Image("NoAdsOffer", go, 0f, 0f, -0.1f);

@@ -273,7 +273,7 @@ namespace Pop.Host
 			return panel;
 		}
 
-		/// <summary>The quit overlay (hidden) with its settings and no-ads panels nearer still.</summary>
+		/// <summary>The quit overlay (hidden) holding its settings and no-ads panels, nearer still.</summary>
 		private static QuitOverlayController QuitOverlay(BalloonToucher toucher)
 		{
 			GameObject go = Build.Image("QuitOverlay", null, 0f, 0f, -4f);
@@ -285,8 +285,8 @@ namespace Pop.Host
 			quit.mainMenuButton = Build.Button<ButtonWithDelegate>("MainMenuButton", go, 0f, -2.4f, -0.1f, 4f);
 			quit.adsOffButton = quit.noAdsButton.gameObject;
 			quit.toucher = toucher;
-			quit.settingsOverlay = SettingsPanel(SettingsOverlayController.SettingsMode.OVERLAY, -5f);
-			quit.noAdsOverlay = NoAdsPanel(NoAdsOverlayController.NoAdsMode.OVERLAY, -5f);
+			quit.settingsOverlay = SettingsPanel(SettingsOverlayController.SettingsMode.OVERLAY, go, -1f);
+			quit.noAdsOverlay = NoAdsPanel(NoAdsOverlayController.NoAdsMode.OVERLAY, go, -1f);
 			go.SetActive(false);
 			return quit;
 		}

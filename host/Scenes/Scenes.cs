@@ -28,8 +28,8 @@ namespace Pop.Host
 		}
 
 		/// <summary>Every scene: the camera with the fade and loading objects, the congrats overlay
-		/// shown on a first social join, the scene loader, and SaveStates.</summary>
-		private static Camera Common()
+		/// shown on a first social join, the scene loader, and but for the demo scenes SaveStates.</summary>
+		private static Camera Common(bool saveStates = true)
 		{
 			GameObject cameraObject = Build.Object("Main Camera", (Transform)null, 0f, 0f, -10f);
 			Camera camera = cameraObject.AddComponent<Camera>();
@@ -46,7 +46,8 @@ namespace Pop.Host
 			congrats.SetActive(false);
 			boardCamera.congratsOverlay = congratsController;
 			cameraObject.AddComponent<SceneLoader>();
-			Build.Add<SaveStates>("SaveStates");
+			if (saveStates)
+				Build.Add<SaveStates>("SaveStates");
 			return camera;
 		}
 
