@@ -235,7 +235,7 @@ namespace Pop.Tests
 			Play.Do("tap PowerUpsButton", "wait 1", "tap WandButton", "wait 0.3");
 			string screen = Play.Show();
 			Assert.Contains("text PowerUpTitle: Magic Wand", screen);
-			Assert.Contains("text PowerUpPrice: $0.99", screen);
+			Assert.Contains("text PowerUpPrice: $1.29", screen);
 			Assert.Contains("purchasePowerupScreenShowngoogle:wand", Play.Events());
 			Play.Do("drag 0,0 1,0", "tap CancelButton", "wait 0.5");
 			Assert.Contains("text ScoreText: 0", Play.Show());

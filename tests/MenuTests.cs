@@ -247,8 +247,16 @@ namespace Pop.Tests
 			Won(3, 3, 3, 3, 3);
 			Play.Do("key Escape");
 			Play.WaitFor("MainMenu");
-			Play.Do("wait 0.5");
-			Assert.Contains("HouseAd", Play.Show());
+			Assert.Contains("HouseAd", Play.Do("wait 0.5", "show"));
+			// The banner tries again in each later scene, and fails again.
+			StateManager.levelNumber = 5;
+			ToMap();
+			Assert.Contains("HouseAd", Play.Do("wait 0.5", "show"));
+			Play.Do("tap Level_5");
+			Play.WaitFor("TargetScreen");
+			Play.Do("wait 0.5", "tap PlayButton");
+			Play.WaitFor("GameBoard");
+			Assert.Contains("HouseAd", Play.Do("wait 0.5", "show"));
 		}
 
 		[Fact]

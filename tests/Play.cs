@@ -24,7 +24,7 @@ namespace Pop.Tests
 		public static string prefsPath;
 
 		/// <summary>Starts at the scene; the default is the real start, the splash. keepPrefs restarts the
-		/// game on the same device, with the same server.</summary>
+		/// game on the same device, and the server on the data it kept.</summary>
 		public static void Start(string scene = "Splash", bool keepPrefs = false)
 		{
 			ResetStatics(typeof(StateManager).Assembly);
@@ -32,16 +32,15 @@ namespace Pop.Tests
 			foreach (string setting in new[] { "POP_INSTALLER", "POP_ADS_FILL", "POP_FB_USER" })
 				Environment.SetEnvironmentVariable(setting, null);
 			if (!keepPrefs || prefsPath == null)
-				prefsPath = Path.Combine(Path.GetTempPath(), "pop-prefs-" + Guid.NewGuid().ToString("N") + ".json");
-			Environment.SetEnvironmentVariable("POP_PREFS", prefsPath);
-			// A restart keeps the device's saved state and the server, which lives elsewhere.
-			if (!keepPrefs || server == null)
 			{
-				if (server != null)
-					server.Dispose();
-				server = new StandInServer();
-				server.Start();
+				prefsPath = Path.Combine(Path.GetTempPath(), "pop-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+				Environment.SetEnvironmentVariable("POP_SERVER_DATA", prefsPath.Replace("pop-prefs-", "pop-server-"));
 			}
+			Environment.SetEnvironmentVariable("POP_PREFS", prefsPath);
+			if (server != null)
+				server.Dispose();
+			server = new StandInServer();
+			server.Start();
 			log = new StringWriter();
 			EngineHost.log = log;
 			Game.Start(scene, server);

@@ -18,7 +18,7 @@ namespace Pop.Tests
 			string overlay = Play.Do("tap WandButton", "show");
 			Assert.Contains("text PowerUpTitle: Magic Wand", overlay);
 			Assert.Contains("text PowerUpDescription1: Make a balloon combine", overlay);
-			Assert.Contains("text PowerUpPrice: $0.99", overlay);
+			Assert.Contains("text PowerUpPrice: $1.29", overlay);
 			Assert.Equal("buyMagicWand", Play.Find<PurchasePowerupOverlayController>().iconRenderer.sprite.name);
 			Assert.DoesNotContain("BuyButton", Play.Do("tap BuyButton", "wait 0.5", "show"));
 			Assert.Equal(0, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
@@ -130,11 +130,10 @@ namespace Pop.Tests
 		[Fact]
 		public void NoAdsScreenShowsTheStorePriceAndTurnsAdsOffOnlyOncePaid()
 		{
-			Play.Start();
-			StoreStandIn.SetPrice(IAPManager.SKU_ADS, "€4.49");
-			Play.Do("wait 6", "tap NoAdsButton");
+			Play.Boot();
+			Play.Do("tap NoAdsButton");
 			Play.WaitFor("NoAds");
-			Assert.Contains("text AdsPrice: €4.49", Play.Do("wait 0.5", "show"));
+			Assert.Contains("text AdsPrice: $4.49", Play.Do("wait 0.5", "show"));
 			// Unpaid, the purchase is cancelled and the screen goes back to the menu.
 			Play.Do("tap NoAdsBuyButton");
 			Play.WaitFor("MainMenu");

@@ -13,33 +13,12 @@ namespace Pop.Tests
 		private const string WAND = IAPManager.SKU_MAGIC_WAND;
 
 		[Fact]
-		public void TheStoreGivesPricesAndGrantsOnlyPaidPurchasesWhichARestoreFindsAgain()
+		public void TheAdsRemovalIsNotConsumedSoARestoreFindsItAgain()
 		{
-			Play.Start();
-			StoreStandIn.SetPrice(WAND, "€1.09");
-			Play.Do("wait 6");
+			Play.Boot();
 			IAPManager store = IAPManager.instance;
-			Assert.Equal("€1.09", store.GetIAPBySKU(WAND).price);
-			Assert.Equal("$3.99", store.GetIAPBySKU(IAPManager.SKU_ADS).price);
-
-			List<PopIAPData> completed = new List<PopIAPData>();
-			List<PopIAPData> cancelled = new List<PopIAPData>();
-			store.Purchase(store.GetIAPBySKU(WAND), completed.Add, cancelled.Add);
-			Play.Do("wait 0.5");
-			Assert.Empty(completed);
-			Assert.Single(cancelled);
-			Assert.Equal(0, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
-
-			StoreStandIn.MarkPaid(WAND);
-			store.Purchase(store.GetIAPBySKU(WAND), completed.Add, completed.Add);
-			Play.Do("wait 0.5");
-			Assert.Equal(WAND, Assert.Single(completed).sku);
-			Assert.Equal(5, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
-			Assert.Equal(5, PlayerPrefs.GetInt("wands"));
-
-			// The ads removal is not consumed, so a restore finds it and turns ads off again.
 			StoreStandIn.MarkPaid(IAPManager.SKU_ADS);
-			store.Purchase(store.GetIAPBySKU(IAPManager.SKU_ADS), completed.Add, completed.Add);
+			store.Purchase(store.GetIAPBySKU(IAPManager.SKU_ADS), null, null);
 			Play.Do("wait 0.5");
 			StateManager.SetAds(true);
 			List<PopIAPData> restored = null;

@@ -50,6 +50,10 @@ namespace Pop.Tests
 			Assert.DoesNotContain("CongratsContinueButton", Play.Show());
 			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
 			Assert.Equal(3, FriendNames().Count);
+			CustardFaceEvent highscores = null;
+			CustardFace.Instance.RequestHighscoresForLevel("Pop 001", delegate(CustardFaceEvent e) { highscores = e; });
+			Play.Do("wait 0.2");
+			Assert.True(highscores.success);
 		}
 
 		[Fact]

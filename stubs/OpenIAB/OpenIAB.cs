@@ -1,6 +1,8 @@
-// Stand-in for the OpenIAB plugin: a store that answers unpaid (purchases fail unless a test marked
-// the SKU paid); an active OpenIABEventManager raises every answer on a later frame.
+// Stand-in for the OpenIAB plugin: a store with its own catalogue (catalogue.json) that answers
+// unpaid (purchases fail unless a test marked the SKU paid); an active OpenIABEventManager raises
+// every answer on a later frame.
 using System.Collections.Generic;
+using System.Text.Json;
 
 namespace OnePF
 {
@@ -11,6 +13,10 @@ namespace OnePF
 
 		// The store's SKU for each of the game's SKUs; the store stand-in keeps store SKUs.
 		private static Dictionary<string, string> storeSkus = new Dictionary<string, string>();
+
+		// The price of each store SKU the store sells.
+		private static Dictionary<string, string> catalogue = JsonSerializer.Deserialize<Dictionary<string, string>>(
+			typeof(OpenIAB).Assembly.GetManifestResourceStream("OpenIAB.catalogue.json"));
 
 		public static void mapSku(string sku, string storeName, string storeSku)
 		{
@@ -53,14 +59,14 @@ namespace OnePF
 			}
 		}
 
-		// Lists the given SKUs that have a price, and every owned purchase.
+		// Lists the given SKUs that the catalogue holds, and every owned purchase.
 		public static void queryInventory(string[] skus)
 		{
 			Inventory inventory = new Inventory();
 			foreach (string sku in skus)
 			{
 				string price;
-				if (StoreStandIn.prices.TryGetValue(StoreSku(sku), out price))
+				if (catalogue.TryGetValue(StoreSku(sku), out price))
 				{
 					inventory.skus.Add(new SkuDetails(sku, price, "USD"));
 				}

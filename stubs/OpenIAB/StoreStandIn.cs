@@ -7,7 +7,6 @@ namespace OnePF
 	public static class StoreStandIn
 	{
 		internal static HashSet<string> paid = new HashSet<string>();
-		internal static Dictionary<string, string> prices = new Dictionary<string, string>();
 		// Purchased and not yet consumed.
 		internal static List<string> owned = new List<string>();
 
@@ -15,12 +14,6 @@ namespace OnePF
 		public static void MarkPaid(string sku)
 		{
 			paid.Add(sku);
-		}
-
-		// queryInventory lists this store SKU with this price.
-		public static void SetPrice(string sku, string price)
-		{
-			prices[sku] = price;
 		}
 	}
 }

@@ -1,5 +1,7 @@
-// Stand-in for the game's server and the Facebook Graph API: the data it holds, loaded from the
-// embedded users.json (see the "about" text there for its shape).
+// Stand-in for the game's server and the Facebook Graph API: the data it holds, kept in the file
+// that the setting POP_SERVER_DATA names (in memory when it is unset) and seeded from the embedded
+// users.json (see the "about" text there for its shape) while there is no such file.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -11,19 +13,32 @@ namespace Pop.Server
 		public List<User> Users { get; set; } = new List<User>();
 		public List<SentAction> Actions { get; set; } = new List<SentAction>();
 
+		private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true, PropertyNamingPolicy = JsonNamingPolicy.CamelCase };
+		private string _path;
+
 		public static SeedData Load()
 		{
-			using (Stream stream = typeof(SeedData).Assembly.GetManifestResourceStream("users.json"))
+			string path = Environment.GetEnvironmentVariable("POP_SERVER_DATA");
+			bool saved = !string.IsNullOrEmpty(path) && File.Exists(path);
+			using (Stream stream = saved ? File.OpenRead(path) : typeof(SeedData).Assembly.GetManifestResourceStream("users.json"))
 			{
-				JsonSerializerOptions options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
-				SeedData seed = JsonSerializer.Deserialize<SeedData>(stream, options);
+				SeedData seed = JsonSerializer.Deserialize<SeedData>(stream, Options);
+				seed._path = path;
 				foreach (User user in seed.Users)
 				{
 					// A registered user has already sent their Facebook friends to the game.
-					user.GameFriends = user.Registration != null ? new List<string>(user.Friends) : new List<string>();
+					if (user.GameFriends == null)
+						user.GameFriends = user.Registration != null ? new List<string>(user.Friends) : new List<string>();
 				}
 				return seed;
 			}
+		}
+
+		/// <summary>Writes the data to the setting's file, if there is one.</summary>
+		public void Save()
+		{
+			if (!string.IsNullOrEmpty(_path))
+				File.WriteAllText(_path, JsonSerializer.Serialize(this, Options));
 		}
 	}
 
@@ -35,8 +50,8 @@ namespace Pop.Server
 		public Registration Registration { get; set; }
 		public string CurrentLevelName { get; set; }
 		public Dictionary<string, int> Highscores { get; set; } = new Dictionary<string, int>();
-		// The social ids stored by /api/friends/UpdateFriends (not read from users.json).
-		public List<string> GameFriends;
+		// The social ids stored by /api/friends/UpdateFriends (not in users.json).
+		public List<string> GameFriends { get; set; }
 	}
 
 	internal class Registration
@@ -44,7 +59,6 @@ namespace Pop.Server
 		public string RegistrationId { get; set; }
 		public string MemberId { get; set; }
 		public string GameId { get; set; }
-		public string AccessToken { get; set; }
 	}
 
 	internal class SentAction

@@ -1,5 +1,6 @@
-// Stand-in for the game's server and the Facebook Graph API: an in-memory HTTP server with the
-// Graph endpoints at the root and the game server's endpoints under /api.
+// Stand-in for the game's server and the Facebook Graph API: an HTTP server with the Graph
+// endpoints at the root and the game server's endpoints under /api; what the game changes is kept
+// in the file that POP_SERVER_DATA names (see SeedData).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -129,6 +130,8 @@ namespace Pop.Server
 					lock (_lock)
 					{
 						reply = Route(context.Request.HttpMethod, path, context.Request.QueryString, body);
+						if (context.Request.HttpMethod == "POST" && reply.Status == 200)
+							_data.Save();
 					}
 				}
 				catch (Exception e)
@@ -261,7 +264,6 @@ namespace Pop.Server
 			{
 				user.Registration = new Registration { RegistrationId = "reg-" + user.Id, MemberId = "member-" + user.Id, GameId = GetString(json, "gameId") };
 			}
-			user.Registration.AccessToken = token;
 			return Json(new JsonObject
 			{
 				["registrationId"] = user.Registration.RegistrationId,

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plugin's platform client: every load fills with a blank ad on
-// the next frame, or fails with "No fill" when the environment variable POP_ADS_FILL is "0".
+// the next frame, or fails with "No fill" when the environment variable POP_ADS_FILL is "0"; a
+// banner whose load failed loads again when it is shown, as its refresh would.
 using System;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -10,10 +11,9 @@ namespace GoogleMobileAds.Common
 	internal class StandInAdClient : IGoogleMobileAdsBannerClient, IGoogleMobileAdsInterstitialClient
 	{
 		private IAdListener listener;
-		internal string adUnitId;
-		internal bool loaded;
-		internal bool visible;
-		internal bool destroyed;
+		private bool loaded;
+		private bool failed;
+		private bool destroyed;
 
 		public StandInAdClient(IAdListener listener)
 		{
@@ -22,13 +22,10 @@ namespace GoogleMobileAds.Common
 
 		public void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			this.adUnitId = adUnitId;
-			visible = true;
 		}
 
 		public void CreateInterstitialAd(string adUnitId)
 		{
-			this.adUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)
@@ -43,6 +40,7 @@ namespace GoogleMobileAds.Common
 				}
 				else
 				{
+					failed = true;
 					listener.FireAdFailedToLoad("No fill");
 				}
 			});
@@ -50,17 +48,19 @@ namespace GoogleMobileAds.Common
 
 		public void ShowBannerView()
 		{
-			visible = true;
+			if (failed)
+			{
+				failed = false;
+				LoadAd(null);
+			}
 		}
 
 		public void HideBannerView()
 		{
-			visible = false;
 		}
 
 		public void DestroyBannerView()
 		{
-			visible = false;
 			destroyed = true;
 		}
 
