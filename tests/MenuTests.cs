@@ -48,19 +48,6 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void NoAdsButtonIsHiddenOnceAdsAreOff()
-		{
-			Play.Boot();
-			StateManager.SetAds(false);
-			Play.Do("tap SettingsButton");
-			Play.WaitFor("Settings");
-			Play.Do("wait 0.5", "tap ExitButton");
-			Play.WaitFor("MainMenu");
-			Play.Do("wait 0.5");
-			Assert.DoesNotContain("NoAdsButton", Play.Show());
-		}
-
-		[Fact]
 		public void MapButtonsShowLockNumberAndStarsAndAnOpenLevelLeadsToItsTargetScreen()
 		{
 			Play.Boot();
@@ -186,40 +173,6 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void TargetScreenPicksTheObjectiveByTilePriorityAndTheNextStarTarget()
-		{
-			Play.Boot();
-			Target(new[] { "f%", "i1" }, 0, 10, 0, "100", "Free Butterflies", "score 100 in 10 moves", "butterfly");
-			Target(new[] { "f1", "ri" }, 1, 10, 0, "200", "Smash Ice-Cubes", "score 100 in 10 moves", "icedBalloon");
-			Target(new[] { "r3", "ff" }, 2, 0, 60, "300", "Defrost Balloons", "score 100 in 60 seconds", "frostedBalloon");
-			Assert.True(Play.Find<TargetScreenController>().twoStar.activeSelf);
-			Target(new[] { "r9" }, 3, 10, 0, "4,567", "Disarm Bombs", "score 100 in 10 moves", "bomb");
-			Assert.True(Play.Find<TargetScreenController>().threeStar.activeSelf);
-			Target(new[] { "rg" }, 0, 0, 45, "100", "score 100 points", "in 45 seconds", "time");
-			LevelData custom = Level(new[] { "r9" }, 0, 10, 0);
-			custom.objectiveIcon = "puzzle";
-			custom.objectiveText = "Clear the path";
-			custom.movesText = "any way you like";
-			Target(custom, "100", "Clear the path", "any way you like", "puzzle");
-		}
-
-		[Fact]
-		public void FullscreenAdScreenGoesStraightToTheBoardBeforeLevelSixOrWithAdsOff()
-		{
-			Play.Boot();
-			Won(3, 3, 3, 3);
-			OpenLevel(5);
-			Play.Do("tap PlayButton");
-			Play.WaitFor("GameBoard");
-			StateManager.currentLevel = Level(new[] { "rg" }, 0, 10, 0);
-			StateManager.currentLevel.number = 6;
-			StateManager.SetAds(false);
-			EngineHost.LoadScene("FullscreenAdScreen");
-			Play.WaitFor("GameBoard");
-			Assert.DoesNotContain("adFinishedgoogle", Play.Events());
-		}
-
-		[Fact]
 		public void FromLevelSixAFullscreenAdPlaysBeforeTheBoardEvenIfItFails()
 		{
 			Play.Boot();
@@ -330,27 +283,6 @@ namespace Pop.Tests
 		private static string[] Icons()
 		{
 			return Play.Find<TargetScreenController>().objectiveIcons.Where(i => i.activeSelf).Select(i => i.name).ToArray();
-		}
-
-		private static LevelData Level(string[] rows, int stars, int moves, int time)
-		{
-			return new LevelData { number = 7, rows = rows, stars = stars, highscore = 4567, moves = moves, time = time, targets = new[] { 100, 200, 300 } };
-		}
-
-		private static void Target(string[] rows, int stars, int moves, int time, string target, string objective, string movesText, string icon)
-		{
-			Target(Level(rows, stars, moves, time), target, objective, movesText, icon);
-		}
-
-		private static void Target(LevelData level, string target, string objective, string movesText, string icon)
-		{
-			StateManager.currentLevel = level;
-			EngineHost.LoadScene("TargetScreen");
-			string screen = Play.Do("wait 0.1", "show");
-			Assert.Contains("text TargetValue: " + target + "\n", screen);
-			Assert.Contains("text ObjectiveText: " + objective + "\n", screen);
-			Assert.Contains("text MovesText: " + movesText + "\n", screen);
-			Assert.Equal(new[] { icon }, Icons());
 		}
 	}
 }

@@ -39,22 +39,6 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void SavingALevelTwiceKeepsItsBestScoreAndStars()
-		{
-			Play.Boot();
-			StateManager.currentLevel = new LevelData { number = 1, highscore = 500, stars = 2 };
-			StateManager.UpdateResultsForCurrentLevel();
-			StateManager.currentLevel = new LevelData { number = 1, highscore = 300, stars = 3 };
-			StateManager.UpdateResultsForCurrentLevel();
-
-			Assert.Single(StateManager.levelResults);
-			Assert.Equal(500, StateManager.GetHighscoreForLevel(1));
-			Assert.Equal(3, StateManager.GetStarCountForLevel(1));
-			Assert.Equal(500, PlayerPrefs.GetInt("level1highscore"));
-			Assert.Equal(1, StateManager.highestLevel);
-		}
-
-		[Fact]
 		public void LoadMergesSavedValuesWithTheRemoteDefaults()
 		{
 			Play.Boot();

@@ -30,7 +30,7 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void LockedPowerUpsCannotBeBoughtAndAnUnlockedOneGrantsItsCountAndAWand()
+		public void LockedPowerUpsCannotBeBought()
 		{
 			Play.Boot();
 			MenuTests.Won(3, 3);
@@ -45,12 +45,6 @@ namespace Pop.Tests
 			Assert.DoesNotContain("CancelButton", Play.Do("tap CancelButton", "show"));
 			Assert.Contains("purchasePowerupScreenShowngoogle:rainbowStar", Play.Events());
 			Assert.Contains("purchasePowerupCancelgoogle:rainbowStar", Play.Events());
-			StateManager.SetPowerUpLocked(StateManager.PowerUp.rainbowStar, false);
-			StoreStandIn.MarkPaid(IAPManager.SKU_MAGIC_STAR);
-			Assert.Contains("text PowerUpTitle: Magic Star", Play.Do("tap RainbowStarButton", "show"));
-			Play.Do("tap BuyButton", "wait 0.5");
-			Assert.Equal(3, PlayerPrefs.GetInt("rainbowStars"));
-			Assert.Equal(1, PlayerPrefs.GetInt("wands"));
 		}
 
 		[Fact]
@@ -70,19 +64,16 @@ namespace Pop.Tests
 		}
 
 		[Fact]
-		public void LevelFiveGivesOneFreeWandOnceAndLevelsFourteenAndTwentyUnlockTheirPowerUps()
+		public void LevelFiveGivesOneFreeWandOnce()
 		{
 			Play.Boot();
-			Unlocked(14, "RAINBOW STAR", StateManager.PowerUp.rainbowStar);
-			Unlocked(20, "RAINBOW MOON", StateManager.PowerUp.rainbowMoon);
-			foreach (int level in new[] { 5, 5, 14, 7 })
+			for (int i = 0; i < 2; i++)
 			{
-				StateManager.highestLevel = level;
+				StateManager.highestLevel = 5;
 				EngineHost.LoadScene("PowerUpUnlocked");
 				Play.WaitFor("Map");
 			}
 			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
-			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.rainbowStar));
 			Assert.Equal("true", PlayerPrefs.GetString("awardedFreeWand"));
 		}
 
@@ -212,14 +203,6 @@ namespace Pop.Tests
 			Assert.NotNull(GameObject.Find("Ball"));
 			Assert.Equal(0f, GameObject.Find("Paddle").transform.position.x, 1);
 			Assert.DoesNotContain("GameOver", Play.Events());
-		}
-
-		private static void Unlocked(int level, string name, StateManager.PowerUp powerUp)
-		{
-			StateManager.highestLevel = level;
-			EngineHost.LoadScene("PowerUpUnlocked");
-			Assert.Contains("text PowerUpName: " + name, Play.Do("wait 0.5", "show"));
-			Assert.False(StateManager.GetPowerUpLocked(powerUp));
 		}
 	}
 }

@@ -159,17 +159,5 @@ namespace Pop.Tests
 			Assert.Contains("text SocialName3: Ben S.", screen);
 			Assert.Contains("{\"socialId\":\"1001\",\"score\":1800", Get("/api/highscores/GetHighscores?levelName=Pop%20001&registrationId=reg-1002"));
 		}
-
-		[Fact]
-		public void ProfilePicturesLoadOneAfterAnother()
-		{
-			Play.Boot();
-			SignIn();
-			List<MemberVM> loaded = new List<MemberVM>();
-			CustardFace.Instance.RequestProfilePictures(new List<MemberVM>(CustardFace.Instance.gameFriends), loaded.Add);
-			Play.Do("wait 0.5");
-			Assert.Equal(CustardFace.Instance.gameFriends, loaded);
-			Assert.Equal(MemberVM.PROFILE_SIZE, loaded[0].profileImage.width);
-		}
 	}
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -93,10 +92,6 @@ namespace Facebook.MiniJSON
 			{
 				writer.WriteStringValue((string)value);
 			}
-			else if (value is bool)
-			{
-				writer.WriteBooleanValue((bool)value);
-			}
 			else if (value is IDictionary)
 			{
 				writer.WriteStartObject();
@@ -119,31 +114,6 @@ namespace Facebook.MiniJSON
 			else if (value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long)
 			{
 				writer.WriteNumberValue(Convert.ToInt64(value));
-			}
-			else if (value is ulong)
-			{
-				writer.WriteNumberValue((ulong)value);
-			}
-			else if (value is decimal)
-			{
-				writer.WriteNumberValue((decimal)value);
-			}
-			else if (value is float || value is double)
-			{
-				double number = Convert.ToDouble(value);
-				if (double.IsNaN(number) || double.IsInfinity(number))
-				{
-					// JSON has no such numbers.
-					writer.WriteStringValue(number.ToString(CultureInfo.InvariantCulture));
-				}
-				else if (value is float)
-				{
-					writer.WriteNumberValue((float)value);
-				}
-				else
-				{
-					writer.WriteNumberValue(number);
-				}
 			}
 			else
 			{

@@ -121,10 +121,7 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Component : Object
@@ -218,12 +215,6 @@ namespace UnityEngine
 		{
 			get { return parentField == null ? localPosition : parentField.TransformPoint(localPosition); }
 			set { localPosition = parentField == null ? value : parentField.InverseTransformPoint(value); }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		internal Vector3 TransformPoint(Vector3 local)

@@ -294,16 +294,16 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Return, Escape, Space, LeftArrow, RightArrow, UpArrow, DownArrow, F12
+		Escape, LeftArrow, RightArrow, F12
 	}
 
 	public enum TextureFormat
 	{
-		RGB24 = 3, RGBA32 = 4
+		RGB24 = 3
 	}
 
 	public enum ForceMode
 	{
-		Force, Acceleration, Impulse, VelocityChange
+		Force, VelocityChange
 	}
 }

@@ -56,8 +56,6 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.Force: _force += force / mass * Time.deltaTime; break;
-				case ForceMode.Acceleration: _force += force * Time.deltaTime; break;
-				case ForceMode.Impulse: _force += force / mass; break;
 				case ForceMode.VelocityChange: _force += force; break;
 			}
 		}

@@ -1,17 +1,12 @@
-// Stand-in for the Google Mobile Ads plugin's ad size: the standard 320x50 banner.
+// Stand-in for the Google Mobile Ads plugin's ad size: the standard banner.
 namespace GoogleMobileAds.Api
 {
 	public class AdSize
 	{
-		public static AdSize Banner = new AdSize(320, 50);
+		public static AdSize Banner = new AdSize();
 
-		internal int width;
-		internal int height;
-
-		private AdSize(int width, int height)
+		private AdSize()
 		{
-			this.width = width;
-			this.height = height;
 		}
 	}
 }

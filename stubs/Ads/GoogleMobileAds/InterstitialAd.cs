@@ -20,11 +20,6 @@ namespace GoogleMobileAds.Api
 			client.LoadAd(request);
 		}
 
-		public bool IsLoaded()
-		{
-			return client.IsLoaded();
-		}
-
 		public void Show()
 		{
 			client.ShowInterstitial();

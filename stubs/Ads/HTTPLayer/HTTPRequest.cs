@@ -1,11 +1,10 @@
-// Stand-in for the Unity Ads SDK's HTTP request: a method, a URL and, for a POST, a text payload.
+// Stand-in for the Unity Ads SDK's HTTP request: a method and a URL.
 namespace UnityEngine.Advertisements.HTTPLayer
 {
 	internal class HTTPRequest
 	{
 		public string method;
 		public string url;
-		public string payload;
 
 		public HTTPRequest(string method, string url)
 		{

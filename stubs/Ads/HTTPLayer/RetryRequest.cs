@@ -2,9 +2,7 @@
 // waits each delay in turn (capped at maxDelay seconds of game time) and tries again.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Advertisements.HTTPLayer
@@ -34,7 +32,7 @@ namespace UnityEngine.Advertisements.HTTPLayer
 			int attempt = 0;
 			while (true)
 			{
-				Task<HttpResponseMessage> task = httpClient.SendAsync(CreateMessage());
+				Task<HttpResponseMessage> task = httpClient.SendAsync(new HttpRequestMessage(new HttpMethod(request.method), request.url));
 				// The answer arrives on the next frame.
 				yield return null;
 				HTTPResponse response = Collect(task);
@@ -48,22 +46,11 @@ namespace UnityEngine.Advertisements.HTTPLayer
 			}
 		}
 
-		private HttpRequestMessage CreateMessage()
-		{
-			HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(request.method), request.url);
-			if (request.payload != null)
-			{
-				message.Content = new StringContent(request.payload, Encoding.UTF8, "application/json");
-			}
-			return message;
-		}
-
 		// Waits up to 10 s for the sent request and turns its outcome into a response.
 		private HTTPResponse Collect(Task<HttpResponseMessage> task)
 		{
 			HTTPResponse response = new HTTPResponse();
 			response.url = request.url;
-			response.headers = new Dictionary<string, string>();
 			try
 			{
 				if (!task.Wait(10000))
@@ -73,19 +60,6 @@ namespace UnityEngine.Advertisements.HTTPLayer
 					return response;
 				}
 				HttpResponseMessage message = task.Result;
-				foreach (KeyValuePair<string, IEnumerable<string>> header in message.Headers)
-				{
-					response.headers[header.Key] = string.Join(", ", header.Value);
-				}
-				foreach (KeyValuePair<string, IEnumerable<string>> header in message.Content.Headers)
-				{
-					response.headers[header.Key] = string.Join(", ", header.Value);
-				}
-				string etag;
-				if (response.headers.TryGetValue("ETag", out etag))
-				{
-					response.etag = etag;
-				}
 				response.data = message.Content.ReadAsByteArrayAsync().Result;
 				response.dataLength = response.data.Length;
 				if (!message.IsSuccessStatusCode)
