@@ -33,8 +33,9 @@ namespace Pop.Tests
 				Environment.SetEnvironmentVariable(setting, null);
 			if (!keepPrefs || prefsPath == null)
 			{
-				prefsPath = Path.Combine(Path.GetTempPath(), "pop-prefs-" + Guid.NewGuid().ToString("N") + ".json");
-				Environment.SetEnvironmentVariable("POP_SERVER_DATA", prefsPath.Replace("pop-prefs-", "pop-server-"));
+				string run = Guid.NewGuid().ToString("N");
+				prefsPath = Path.Combine(Path.GetTempPath(), "pop-prefs-" + run + ".json");
+				Environment.SetEnvironmentVariable("POP_SERVER_DATA", Path.Combine(Path.GetTempPath(), "pop-server-" + run + ".json"));
 			}
 			Environment.SetEnvironmentVariable("POP_PREFS", prefsPath);
 			if (server != null)
