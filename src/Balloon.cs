@@ -48,11 +48,7 @@ public class Balloon : MonoBehaviour {
 	public const int IDLE = 0;
 	public const int WIGGLE = 1;
 	public const int POP = 2;
-	/// <summary>
-	/// HINT has the same value as POP, so the state checks cannot tell a hinting balloon from a
-	/// popping one.
-	/// </summary>
-	public const int HINT = 2;
+	public const int HINT = 3;
 	
 	/// <summary>
 	/// Starts at -1 so the first Idle, Wiggle or Hint call is not skipped by the state check.
@@ -378,6 +374,7 @@ public class Balloon : MonoBehaviour {
 		{
 			if(state != POP)
 			{
+				state = POP;
 				ResetAnimation();
 				_animator.SetFloat(ANIMATION_DELAY,delay);
 				_animator.SetBool(ANIMATION_POP,true);

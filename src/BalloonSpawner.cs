@@ -178,7 +178,7 @@ public class BalloonSpawner : MonoBehaviour {
         bool addStandardBalloon = false;
         // iterate through grid positions, spawn a balloon if there is one
         for (int x = 0; x < gridWidth; x++) {
-            for (int y = 0; y < gridWidth; y++) {
+            for (int y = 0; y < gridHeight; y++) {
                 char spawnSymbol = validSpawns[x, y];
                 if (spawnSymbol != 'x') {
                     spawnCount++;
@@ -492,7 +492,7 @@ public class BalloonSpawner : MonoBehaviour {
     }
 
     private bool PositionInBounds(Vector2 gridPosition) {
-        if (gridPosition.y < 0 || gridPosition.y > (gridWidth - 1)) {
+        if (gridPosition.y < 0 || gridPosition.y > (gridHeight - 1)) {
             return false;
         }
         return true;
@@ -531,7 +531,7 @@ public class BalloonSpawner : MonoBehaviour {
         List<Vector2> results = new List<Vector2>();
 
         for (int x = 0; x < gridWidth; x++) {
-            for (int y = 0; y < gridWidth; y++) {
+            for (int y = 0; y < gridHeight; y++) {
                 Vector2 position = new Vector2(x, y);
                 if (!CheckGridPositionOccupied(position) && CheckGridPositionValid(position)) {
                     results.Add(position);

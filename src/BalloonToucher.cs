@@ -533,6 +533,7 @@ public class BalloonToucher : MonoBehaviour
 				else
 				{
 					negativePowerupClick.Play();
+					_lastBalloon = null;
 				}
 			}
 		}

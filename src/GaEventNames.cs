@@ -10,7 +10,7 @@ public class GaEventNames : MonoBehaviour {
     public const string BUY_MORE_MOVES_SHOWN = "buyMoreMovesShown";
     public const string BUY_MORE_MOVES_PURCHASE = "buyMoreMovesPurchase";
     public const string BUY_MORE_MOVES_FREE = "buyMoreMovesFree";
-    public const string BUY_MORE_MOVES_CANCEL = "buyMoreMovesFree";
+    public const string BUY_MORE_MOVES_CANCEL = "buyMoreMovesCancel";
     public const string SESSION_TIME = "sessionTime";
     public const string SESSION_TIME_TOTAL = "sessionTimeTotal";
     public const string LEVEL_DURATION = "levelDuration";
@@ -39,7 +39,7 @@ public class GaEventNames : MonoBehaviour {
     public const string MAP_LEVEL_BUTTON_PRESSED = "mapLevelPress";
     public const string SETTINGS_MUSIC_ON_PRESSED = "settingsMusicOn";
     public const string SETTINGS_MUSIC_OFF_PRESSED = "settingsMusicOff";
-    public const string SETTINGS_SOUND_ON_PRESSED = "settignsSoundOn";
+    public const string SETTINGS_SOUND_ON_PRESSED = "settingsSoundOn";
     public const string SETTINGS_SOUND_OFF_PRESSED = "settingsSoundOff";
     public const string SETTINGS_RESTORE_PURCHASES_PRESSED = "settingsRestorePurchases";
     public const string SETTINGS_NO_ADS_PRESSED = "settingsNoAds";

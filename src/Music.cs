@@ -47,6 +47,7 @@ public class Music
 		else
 		{
 			source.Play();
+			source.volume = targetVolume;
 			state = MusicState.PLAYING;
 		}
 	}
@@ -109,6 +110,7 @@ public class Music
 				}
 				else
 				{
+					source.volume = targetVolume;
 					state = MusicState.PLAYING;
 				}
 			}

@@ -15,6 +15,10 @@ public class PooledParticleSystem : PooledParticle
         if (_delay > 0)
         {
             _delay -= Time.deltaTime;
+            if (_delay <= 0)
+            {
+                SetAlive(true);
+            }
         }
     }
 
@@ -31,7 +35,7 @@ public class PooledParticleSystem : PooledParticle
         {
             particleSystem.Stop();
         }
-        if (alive)
+        if (alive && _delay <= 0)
         {
             particleSystem.Play();
         }

@@ -19,13 +19,13 @@ public class SceneLoader : MonoBehaviour
 	public static void OnNewSceneLoaded(GameObject blackOut, GameObject loadingStar, GameObject loadingText)
 	{
 		_blackOut = blackOut;
-		_blackOut.SetActive (true);
 		_loadingStar = loadingStar;
-		_loadingStar.SetActive (true);
 		_loadingText = loadingText;
-		_loadingText.SetActive (true);
 		if (_blackOut != null)
 		{
+			_blackOut.SetActive (true);
+			_loadingStar.SetActive (true);
+			_loadingText.SetActive (true);
 			_blackOut.transform.localScale = new Vector3(25,25,1);
 			_blackOutRenderer = _blackOut.GetComponent<SpriteRenderer>();
 			_blackOutRenderer.color = _color;

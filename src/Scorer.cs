@@ -502,7 +502,7 @@ public class Scorer : MonoBehaviour {
     }
     
     private void OnMoreMovesCancel() {
-        GA.API.Design.NewEvent("buyMoreMovesFreegoogle");
+        GA.API.Design.NewEvent("buyMoreMovesCancelgoogle");
         SceneLoader.instance.LoadLevel("LoseScreen", 0.333f);
     }
     

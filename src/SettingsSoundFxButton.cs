@@ -27,7 +27,7 @@ public class SettingsSoundFxButton : MonoBehaviour {
         if (value) {
             on.SetActive(true);
             off.SetActive(false);
-            GA.API.Design.NewEvent("settignsSoundOngoogle");
+            GA.API.Design.NewEvent("settingsSoundOngoogle");
         }
         else {
             on.SetActive(false);

@@ -114,6 +114,7 @@ public class SoundPool : MonoBehaviour
 		if (source == null)
 			return;
 		source.clip = clip.clip;
+		source.volume = 1f;
 		source.Play();
 		
 		AudioFadeData data = new AudioFadeData(source, fadeStartTime, fadeEndTime);

@@ -132,6 +132,7 @@ public class SplashController : MonoBehaviour
 		}
 		else {
 			SceneLoader.instance.LoadLevel("MainMenu", 0.333f);
+			enabled = false;
 		}
 	}
 }

@@ -25,8 +25,10 @@ public class ToucherLine : MonoBehaviour {
 		if (_spriteRenderer == null) {
 			_spriteRenderer = GetComponent<SpriteRenderer>();
 		}
-		// Reset scale first so the bounds width read below is the sprite's unscaled width.
+		// Reset scale and rotation first so the bounds width read below is the sprite's unscaled,
+		// unrotated width.
 		transform.localScale = Vector3.one;
+		transform.rotation = Quaternion.identity;
 		Quaternion targetRotation= Quaternion.Euler(Vector3.zero); 
 		targetRotation.eulerAngles = new Vector3(0f, 0f, angle);
 		// Stretch to span the gap: length 2 over width 0.5 gives 4.

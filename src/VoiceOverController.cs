@@ -69,6 +69,8 @@ public class VoiceOverController : MonoBehaviour
 			}
 		}
 		
+		if (_matchingNames.Count == 0)
+			return null;
 		int id = UnityEngine.Random.Range (0, _matchingNames.Count);
 		string name = _matchingNames [id];
 		

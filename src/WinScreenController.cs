@@ -140,7 +140,7 @@ public class WinScreenController : MonoBehaviour {
                         if (personalBest) {
                             personalBest.SetActive(true);
                         }
-                        if (audio) {
+                        if (personalBestWin) {
                             personalBestWin.Play();
                         }
                     }

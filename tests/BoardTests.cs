@@ -47,6 +47,17 @@ namespace Pop.Tests
 			Assert.Contains("text MovesText: 19", screen);
 			Assert.Contains("1 | g  b  g  b \n0 | y  y  g  b \n", screen);
 			Assert.Equal(2, Play.Events().FindAll(e => e == "levelFirstMovegoogle").Count);
+
+			// A board taller than wide: every row spawns, and the upper rows refill too.
+			Load("y", "r g b g", "r b g b", "r g b g", "r b g b", "r g b g", "r b g b");
+			Play.Do("drag 0,0 0,1 0,2 0,3 0,4 0,5", "wait 1");
+			Assert.Contains("5 | r@ g  b  g \n4 | y  b  g  b \n", Grid());
+
+			// The line to the finger spans the gap whatever angle it was last drawn at.
+			ToucherLine line = (ToucherLine)UnityEngine.Object.Instantiate(Play.Find<BalloonToucher>().toucherLinePrefab);
+			line.Draw(Vector3.zero, new Vector3(1f, 1f, 0f), Color.white);
+			line.Draw(Vector3.zero, new Vector3(2f, 0f, 0f), Color.white);
+			Assert.Equal(2f, line.GetComponent<SpriteRenderer>().bounds.size.x, 3);
 		}
 
 		[Fact]
@@ -105,6 +116,14 @@ namespace Pop.Tests
 			Play.Do("wait 1");
 			Assert.NotEqual(before, Grid());
 			Assert.Equal(Cells(before), Cells(Grid()));
+
+			// A hinted balloon that a star's line hits still pops.
+			Load("m", "m b m b m", "b m b m b", "m b m b m", "b m b m b", "g g m *r* r");
+			Play.Do("wait 10.5");
+			Assert.True(Hinted(0, 0));
+			Animator hinted = At(0, 0).GetComponentInChildren<Animator>();
+			Play.Do("drag 4,0 3,0", "wait 0.5");
+			Assert.True(hinted.GetBool(Balloon.ANIMATION_POP));
 		}
 
 		[Fact]
@@ -228,10 +247,15 @@ namespace Pop.Tests
 			Assert.Equal(0, StateManager.GetPowerUpCount(StateManager.PowerUp.rainbowMoon));
 
 			StateManager.SetPowerUpCount(StateManager.PowerUp.wand, 1);
-			Play.Do("tap PowerUpsButton", "wait 1", "tap WandButton", "wait 0.3", "drag 3,0", "wait 0.2");
+			// Released on the star at once, while the panel cannot hide yet: the wand stays armed.
+			Play.Do("tap PowerUpsButton", "tap WandButton", "drag 3,0", "wait 0.2");
 			Assert.True(Play.Find<BalloonToucher>().negativePowerupClick.isPlaying);
 			Assert.Equal(1, StateManager.GetPowerUpCount(StateManager.PowerUp.wand));
-			Play.Do("wait 1", "tap PowerUpsButton", "wait 1", "tap WandButton", "wait 0.3", "drag 0,0", "wait 1.5");
+			// The refused balloon is let go, so the error sound is not played again; the wand still
+			// works on a plain balloon.
+			Play.Do("wait 1");
+			Assert.False(Play.Find<BalloonToucher>().negativePowerupClick.isPlaying);
+			Play.Do("drag 0,0", "wait 1.5");
 			Play.Do("tap PowerUpsButton", "wait 1", "tap WandButton", "wait 0.3");
 			string screen = Play.Show();
 			Assert.Contains("text PowerUpTitle: Magic Wand", screen);

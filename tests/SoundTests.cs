@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,17 @@ namespace Pop.Tests
 			AudioSource game = GameObject.Find("music_game_bgm").GetComponent<AudioSource>();
 			Assert.True(game.isPlaying);
 			Assert.Equal(1f, game.volume);
+
+			// Without a fade-in a track plays at its clip volume, at once or after its delay.
+			Music direct = new Music();
+			direct.Init(new AudioClip("jingle", 5f), 0f, 0.5f, 0f, 0.4f, false);
+			Assert.Equal(0.4f, direct.source.volume);
+			Music delayed = new Music();
+			delayed.Init(new AudioClip("jingle", 5f), 0f, 0.5f, 0.1f, 0.4f, false);
+			for (int frame = 0; frame < 5; frame++)
+				delayed.Update();
+			Assert.True(delayed.source.isPlaying);
+			Assert.Equal(0.4f, delayed.source.volume);
 		}
 
 		[Fact]
@@ -49,6 +61,12 @@ namespace Pop.Tests
 			Assert.True(boardClear.audio.isPlaying);
 			Play.Do("wait 1");
 			Assert.False(boardClear.sprite.enabled);
+
+			// A fade-out on a source that an earlier fade left quiet starts at full volume.
+			pool.FadeOutSound("POP_Lightning_Long", 0.2f, 1.2f);
+			Play.Do("wait 1.2");
+			pool.FadeOutSound("POP_Lightning_Long", 0.2f, 1.2f);
+			Assert.Equal(1f, Object.FindObjectsOfType<AudioSource>().Single(s => s.isPlaying && s.clip.name == "POP_Lightning_Long").volume);
 
 			Play.Do("tap BackButton", "tap QuitSettingsButton", "wait 0.1", "tap SoundButton");
 			Assert.True(pool.audio.mute);

@@ -41,12 +41,17 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public int sortingOrder;
 
+		/// <summary>In world space, as in Unity: the box around the scaled and rotated sprite.</summary>
 		public Bounds bounds
 		{
 			get
 			{
-				Vector3 size = sprite != null ? sprite.bounds.size : Vector3.zero;
-				return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
+				Vector3 size = Vector3.Scale(sprite != null ? sprite.bounds.size : Vector3.zero, transform.lossyScale);
+				Vector3 x = transform.rotation * new Vector3(size.x, 0f, 0f);
+				Vector3 y = transform.rotation * new Vector3(0f, size.y, 0f);
+				Vector3 z = transform.rotation * new Vector3(0f, 0f, size.z);
+				return new Bounds(transform.position, new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
+					Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z)));
 			}
 		}
 	}
