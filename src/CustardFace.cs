@@ -409,9 +409,8 @@ public class CustardFace
 		Debug.Log("Opening CustardFace Session");
 		
 		_onOpenedSession = onOpenedSession;
-		// This event is delivered right away, before the profile request finishes.
-		// OnProfileRetrieved then invokes the same callback a second time with the registration
-		// result.
+		// When authenticated, OnProfileRetrieved delivers the registration result; otherwise the
+		// failure is delivered right away.
 		CustardFaceEvent e = new CustardFaceEvent(true);
 		if(_csFacebook.IsFacebookAuthenticated()) {
 			Debug.Log("Facebook is authenticated");
@@ -419,9 +418,8 @@ public class CustardFace
 		} else {
 			e.success = false;
 			e.error = "Facebook not authenticated";
+			_onOpenedSession(e);
 		}
-		
-		_onOpenedSession(e);
 	}
 	
 	private void OnProfileRetrieved(CustardFaceEvent e)
@@ -528,10 +526,10 @@ public class CustardFace
 		_onUpdateGameFriends = onUpdateGameFriends;
 		if(_store.registration != null)
 		{
-			// This handler is always passed to the updater; the caller's callback is stored but
-			// not invoked by this chain.
+			// The caller's callback is passed to the updater; the sign-in chain passes
+			// OnGameFriendsUpdated, which then fetches the game friends.
 			GameFriendsUpdater gameFriendsUpdater = new GameFriendsUpdater(_custardFaceURL, _store.registration, _csFacebook.FriendIDs());
-			gameFriendsUpdater.UpdateGameFriends(new GameFriendsUpdater.GameFriendsUpdatedCallback(OnGameFriendsUpdated));
+			gameFriendsUpdater.UpdateGameFriends(new GameFriendsUpdater.GameFriendsUpdatedCallback(_onUpdateGameFriends));
 		}
 		else
 		{
@@ -656,6 +654,9 @@ public class CustardFace
 		{
 			_profileQueue = new List<MemberVM>();
 		}
+		// A chain still loading carries the restarted queue on when its picture arrives, so a
+		// second chain is not started.
+		bool loading = _profileIndex < _profileQueue.Count;
 		
 		foreach(MemberVM profileMember in profileMembers)
 		{
@@ -664,7 +665,10 @@ public class CustardFace
 		
 		_onProfilePictureRetrieved = onProfilePictureRetrieved;
 		_profileIndex = 0;
-		GetNextProfile();
+		if(!loading)
+		{
+			GetNextProfile();
+		}
 	}
 	
 	private void AddMemberToProfileQueue(MemberVM profileMember)

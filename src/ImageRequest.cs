@@ -64,6 +64,7 @@ public class ImageRequest : MonoBehaviour
 		{
 			e.error = wwwRequest.error;
 			e.success = false;
+			Destroy(_texture);
 		}
 		
 		_onImageRetrieved(e);

@@ -123,6 +123,11 @@ public class SocialPaneController : MonoBehaviour {
                 names[i].text = member.DisplayName();
                 portraits[i].member = member;
                 memberVMList.Add(member);
+            } else {
+                // A row filled earlier may now hold a player not known here.
+                names[i].text = string.Empty;
+                portraits[i].member = null;
+                portraits[i].SetSprite(null);
             }
         }
         CustardFace.Instance.RequestProfilePictures(memberVMList, OnProfilePictureRecieved);

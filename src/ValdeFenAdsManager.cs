@@ -225,8 +225,9 @@ public class ValdeFenAdsManager : AdsManager
 
 	void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs args)
 	{
-		// The failure callback runs first. Then the ad is destroyed and another load starts, which
-		// can fail and call it again.
+		// The failure callback runs first and ends a waiting show. Then the ad is destroyed and
+		// another load starts, which can fail and call it again.
+		_isWaitingForInterstitial = false;
 		if(null != OnAdsLoadFailCallback) OnAdsLoadFailCallback();
 		DestroyInterstitial();
 	}
@@ -241,13 +242,15 @@ public class ValdeFenAdsManager : AdsManager
     void HandleInterstitialClosed(object sender, System.EventArgs args)
     {
 		// Leaving the app also counts as completion, so either this handler or the left-app one
-		// can fire the callback.
+		// fires the callback; the other then comes from an ad already destroyed and is ignored.
+		if(sender != interstitial) return;
 		if(null != OnAdsCompleteCallback) OnAdsCompleteCallback();
 		DestroyInterstitial();
     }
 
     void HandleInterstitialLeftApplication(object sender, System.EventArgs args)
     {
+		if(sender != interstitial) return;
 		if(null != OnAdsCompleteCallback) OnAdsCompleteCallback();
 		DestroyInterstitial();
     }

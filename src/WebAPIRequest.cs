@@ -50,7 +50,7 @@ public class WebAPIRequest : MonoBehaviour {
 
 		_headers = new Dictionary<string, string> ();
 		_headers.Add ("Content-Type", "application/json");
-		_headers.Add ("CAccept", "application/json");
+		_headers.Add ("Accept", "application/json");
 		_params = new List<KeyValuePair<string, string>> ();
 		_callback = callback;
 		_url = url;

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using GoogleMobileAds.Common;
 using UnityEngine;
 using Xunit;
 
@@ -233,6 +235,32 @@ namespace Pop.Tests
 			Play.WaitFor("FullscreenAdScreen");
 			Play.WaitFor("GameBoard");
 			Assert.Contains("adFinishedgoogle", Play.Events());
+
+			// Tapping the ad leaves the game, which completes it; its close later changes nothing.
+			ValdeFenAdsManager ads = (ValdeFenAdsManager)AdsManager.instance;
+			FieldInfo interstitial = typeof(ValdeFenAdsManager).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance);
+			int completed = 0, failed = 0;
+			IAdListener shown = (IAdListener)interstitial.GetValue(ads);
+			ads.ShowFullscreenAds(delegate { completed++; }, delegate { failed++; });
+			EngineHost.Frame();
+			shown.FireAdLeftApplication();
+			Play.Do("wait 0.1");
+			shown.FireAdClosed();
+			Play.Do("wait 0.1");
+			Assert.Equal(1, completed);
+			Assert.True(ads.IsAdReady());
+
+			// A show that waited for a load which failed is over: a later load shows nothing.
+			Environment.SetEnvironmentVariable("POP_ADS_FILL", "0");
+			ads.HideFullscreenAds();
+			ads.ShowFullscreenAds(delegate { completed++; }, delegate { failed++; });
+			Play.Do("wait 0.1");
+			Assert.True(failed > 0);
+			Environment.SetEnvironmentVariable("POP_ADS_FILL", null);
+			Play.Do("wait 0.5");
+			Assert.True(ads.IsAdReady());
+			Assert.False(ads.ShowingInterstitial);
+			Assert.Equal(1, completed);
 		}
 
 		private static float CameraX

@@ -69,8 +69,9 @@ namespace Pop.Tests
 			List<CustardFaceEvent> events = new List<CustardFaceEvent>();
 			CustardFace.Instance.OpenSession(events.Add);
 			Play.Do("wait 0.2");
-			Assert.False(events[events.Count - 1].success);
-			Assert.StartsWith("401", events[events.Count - 1].error);
+			// Signed in, the session answers once, with the profile's result.
+			Assert.False(Assert.Single(events).success);
+			Assert.StartsWith("401", events[0].error);
 		}
 
 		[Fact]
@@ -142,6 +143,17 @@ namespace Pop.Tests
 			Assert.Contains("text SocialRank2: 2", screen);
 			Assert.Contains("text SocialName2: Ann L.", screen);
 			Assert.Contains("text SocialScore2: 2,000", screen);
+
+			// Before the game friends arrive, a friend's score takes the row shown first with the
+			// player's own: the row no longer names the player.
+			CustardFace.Instance.gameFriends = new List<MemberVM>();
+			EngineHost.LoadScene("TargetScreen");
+			Play.Do("wait 0.5");
+			screen = Play.Show();
+			Assert.Contains("text SocialScore1: 2,750", screen);
+			Assert.DoesNotContain("SocialName1", screen);
+			Assert.Null(Play.Find<SocialPaneController>().portraits[0].GetComponent<SpriteRenderer>().sprite);
+			Assert.Contains("text SocialName2: Ann L.", screen);
 		}
 
 		[Fact]
