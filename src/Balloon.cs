@@ -53,7 +53,7 @@ public class Balloon : MonoBehaviour {
 	/// <summary>
 	/// Starts at -1 so the first Idle, Wiggle or Hint call is not skipped by the state check.
 	/// </summary>
-	protected int state = -1;
+	protected int state = NONE;
 	
 	private float _acceleration = 8f;
 	protected float _maxSpeed = 24f;
@@ -138,7 +138,7 @@ public class Balloon : MonoBehaviour {
 			iceSpreadsParticle.transform.localScale = Vector3.one;
 			// Sets the countdown in turns before the chill spreads; ResolveSpecialConditions fires
 			// when it reaches 0 and sets it back to 3.
-			_creep = 3;
+			_creep = CREEP_TURN_MAX;
 			creepingChill = iceSpreadsParticle.GetComponent<PooledParticle>();
 			creepingChill.transform.parent = transform;
 			// Moves the particle 5 units nearer the camera on z so it draws in front of the
@@ -302,7 +302,7 @@ public class Balloon : MonoBehaviour {
 		if(_creep == 0 && creepingChill != null)
 		{
 			spawner.ChillAdjacentBalloon(this);
-			_creep = 3;
+			_creep = CREEP_TURN_MAX;
 		}
 	}
 

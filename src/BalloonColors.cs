@@ -179,21 +179,21 @@ public class BalloonColors : MonoBehaviour
 	public static BalloonColor[] ParseColors(string colorString)
 	{
 		string[] splitString = colorString.Split(',');
-		System.Collections.Generic.List<string> colorNamesList = new System.Collections.Generic.List<string>(colorLetters);
-		BalloonColor[] numColors = new BalloonColor[splitString.Length];
-		for(int i = 0;i < numColors.Length;i++)
+		System.Collections.Generic.List<string> colorLettersList = new System.Collections.Generic.List<string>(colorLetters);
+		BalloonColor[] parsedColors = new BalloonColor[splitString.Length];
+		for(int i = 0;i < parsedColors.Length;i++)
 		{
-			string colorName = splitString[i];
-			int index = colorNamesList.IndexOf(colorName);
+			string colorLetter = splitString[i];
+			int index = colorLettersList.IndexOf(colorLetter);
 			if(index == -1)
 			{
 				Debug.LogWarning("invalid color string, defaulting to all colors");
 				return hues;
 			}
-			numColors[i] = hues[index];
+			parsedColors[i] = hues[index];
 		}
 
-		return numColors;
+		return parsedColors;
 	}
 
 	/// <summary>

@@ -175,7 +175,7 @@ public class BalloonSpawner : MonoBehaviour {
         }
 
         balloons = new List<Balloon>();
-        bool addStandardBalloon = false;
+        bool isStarOrMoon = false;
         // iterate through grid positions, spawn a balloon if there is one
         for (int x = 0; x < gridWidth; x++) {
             for (int y = 0; y < gridHeight; y++) {
@@ -183,7 +183,7 @@ public class BalloonSpawner : MonoBehaviour {
                 if (spawnSymbol != 'x') {
                     spawnCount++;
                     Balloon sb = null;
-                    addStandardBalloon = false;
+                    isStarOrMoon = false;
                     if (IsBomb(spawnSymbol)) {
                         AddGridSection(x, y);
                         sb = this.SpawnBalloon(x, y, Balloon.BOMB_TYPE);
@@ -202,10 +202,10 @@ public class BalloonSpawner : MonoBehaviour {
                         AddGridSection(x, y);
                         sb = this.SpawnBalloon(x, y, Balloon.RAINBOW_TYPE);
                         sb.balloonColor = BalloonColors.rainbow;
-                    } else if ((byte)spawnSymbol > 1 && (byte)spawnSymbol < 15) {
+                    } else if ((byte)spawnSymbol > (byte)BalloonColors.SpecialCharCodes.FIRST && (byte)spawnSymbol < (byte)BalloonColors.SpecialCharCodes.LAST) {
                         AddGridSection(x, y);
-                        sb = SpawnFromSpecialCharCode(x, y, (BalloonColors.SpecialCharCodes)(byte)spawnSymbol);
-                        addStandardBalloon = true;
+                        sb = SpawnFromSpecialCharCode(x, y, (BalloonColors.SpecialCharCodes)spawnSymbol);
+                        isStarOrMoon = true;
                     } else {
                         AddGridSection(x, y);
                         sb = this.SpawnBalloon(x, y, Balloon.STANDARD_TYPE);
@@ -214,7 +214,7 @@ public class BalloonSpawner : MonoBehaviour {
                     balloons.Add(sb);
                     // For stars and moons, the colour from their code stays in place. Other
                     // symbols take the colour mapped to their character, if there is one.
-                    if (BalloonColors.GetColorByChar(spawnSymbol) != BalloonColors.none && !addStandardBalloon) {
+                    if (BalloonColors.GetColorByChar(spawnSymbol) != BalloonColors.none && !isStarOrMoon) {
                         sb.balloonColor = BalloonColors.GetColorByChar(validSpawns[x, y]);
                     }
 
@@ -245,9 +245,9 @@ public class BalloonSpawner : MonoBehaviour {
     void ResolveGridSprites() {
         for (int y = 0; y < gridHeight; y++) {
             for (int x = 0; x < gridWidth; x++) {
-                SpriteRenderer movedRenderer = gridSections[y][x];
+                SpriteRenderer sectionRenderer = gridSections[y][x];
 
-                if (movedRenderer != null) {
+                if (sectionRenderer != null) {
                     gridSections[y][x].sprite = GetGridSpriteForPosition(x, y);
                 }
             }
@@ -670,7 +670,7 @@ public class BalloonSpawner : MonoBehaviour {
     /// 2 gives x = y = 1, then one of them becomes 2, so the box covers either -2..+1 or -1..+2,
     /// which is 4x4.
     /// </summary>
-    private List<Balloon> FindAllInSquare(Vector2 gridPosition, int popperCount) {
+    private List<Balloon> FindAllInSquare(Vector2 gridPosition, int power) {
         // x *breaks tie*y = 3
         // x *breaks tie*y *breaks tie*y = 5
         // x *breaks tie*y *breaks tie*y *breaks tie*y = 7
@@ -685,9 +685,9 @@ public class BalloonSpawner : MonoBehaviour {
         }
 
         // if the power is odd, do nothing.
-        x = Mathf.CeilToInt(popperCount / 2f);
+        x = Mathf.CeilToInt(power / 2f);
         y = x;
-        if (popperCount % 2 == 0) {
+        if (power % 2 == 0) {
             x = x + tieX;
             y = y + tieY;
         }
@@ -884,19 +884,19 @@ public class BalloonSpawner : MonoBehaviour {
         }
 
         Star star = null;
-        int lastStar = 0;
+        int neighborIndex = 0;
 
         for (int i = 0; i < balloonsToPop.Count; i++) {
             if (balloonsToPop[i].type == Balloon.STAR_TYPE) {
                 star = balloonsToPop[i].GetComponent<Star>();
                 if (star != null && !star.horizontal && !star.vertical) {
                     if (i == (balloonsToPop.Count - 1)) {
-                        lastStar = (i - 1);
+                        neighborIndex = (i - 1);
                     } else {
-                        lastStar = (i + 1);
+                        neighborIndex = (i + 1);
                     }
 
-                    if (Mathf.Approximately(balloonsToPop[i].gridPosition.x, balloonsToPop[lastStar].gridPosition.x)) {
+                    if (Mathf.Approximately(balloonsToPop[i].gridPosition.x, balloonsToPop[neighborIndex].gridPosition.x)) {
                         star.vertical = false;
                         star.horizontal = true;
                     } else {
@@ -904,7 +904,7 @@ public class BalloonSpawner : MonoBehaviour {
                         star.horizontal = false;
                     }
 
-                    if (balloonsToPop[lastStar].type == Balloon.STAR_TYPE) {
+                    if (balloonsToPop[neighborIndex].type == Balloon.STAR_TYPE) {
                         star.vertical = true;
                         star.horizontal = true;
                     }
@@ -1104,32 +1104,31 @@ public class BalloonSpawner : MonoBehaviour {
     }
 
     /// <summary>
-    /// counts is indexed by balloon type, so every type value must be below 8. The checks treat
-    /// index 2 as rainbow, 3 as star and 4 as moon, and the order of the checks decides the result
-    /// when more than one could match.
+    /// counts is indexed by balloon type, so every type value must be below 8. The order of the
+    /// checks decides the result when more than one could match.
     /// </summary>
     SpecialChainType GetSpecialChainTwo(Balloon first, Balloon second) {
         int[] counts = new int[8];
         counts[first.type]++;
         counts[second.type]++;
 
-        if (counts[2] == 2) {
+        if (counts[Balloon.RAINBOW_TYPE] == 2) {
             return SpecialChainType.RAINBOW_RAINBOW;
         }
 
-        if (counts[2] == 1 && counts[4] == 1) {
+        if (counts[Balloon.RAINBOW_TYPE] == 1 && counts[Balloon.POPPER_TYPE] == 1) {
             return SpecialChainType.RAINBOW_MOON;
         }
 
-        if (counts[2] == 1 && counts[3] == 1) {
+        if (counts[Balloon.RAINBOW_TYPE] == 1 && counts[Balloon.STAR_TYPE] == 1) {
             return SpecialChainType.RAINBOW_STAR;
         }
 
-        if (counts[4] == 2) {
+        if (counts[Balloon.POPPER_TYPE] == 2) {
             return SpecialChainType.MOON_MOON;
         }
 
-        if (counts[4] == 1 && counts[3] == 1) {
+        if (counts[Balloon.POPPER_TYPE] == 1 && counts[Balloon.STAR_TYPE] == 1) {
             return SpecialChainType.MOON_STAR;
         }
 
@@ -1142,43 +1141,43 @@ public class BalloonSpawner : MonoBehaviour {
         counts[second.type]++;
         counts[third.type]++;
 
-        if (counts[2] == 3) {
+        if (counts[Balloon.RAINBOW_TYPE] == 3) {
             return SpecialChainType.RAINBOW_RAINBOW_RAINBOW;
         }
 
-        if (counts[2] == 2 && counts[4] == 1) {
+        if (counts[Balloon.RAINBOW_TYPE] == 2 && counts[Balloon.POPPER_TYPE] == 1) {
             return SpecialChainType.RAINBOW_RAINBOW_MOON;
         }
 
-        if (counts[2] == 2 && counts[3] == 1) {
+        if (counts[Balloon.RAINBOW_TYPE] == 2 && counts[Balloon.STAR_TYPE] == 1) {
             return SpecialChainType.RAINBOW_RAINBOW_STAR;
         }
 
-        if (counts[2] == 1 && counts[4] == 2) {
+        if (counts[Balloon.RAINBOW_TYPE] == 1 && counts[Balloon.POPPER_TYPE] == 2) {
             return SpecialChainType.RAINBOW_MOON_MOON;
         }
 
-        if (counts[2] == 1 && counts[4] == 1 && counts[3] == 1) {
+        if (counts[Balloon.RAINBOW_TYPE] == 1 && counts[Balloon.POPPER_TYPE] == 1 && counts[Balloon.STAR_TYPE] == 1) {
             return SpecialChainType.RAINBOW_MOON_STAR;
         }
 
-        if (counts[2] == 1 && counts[3] == 2) {
+        if (counts[Balloon.RAINBOW_TYPE] == 1 && counts[Balloon.STAR_TYPE] == 2) {
             return SpecialChainType.RAINBOW_STAR_STAR;
         }
 
-        if (counts[4] == 3) {
+        if (counts[Balloon.POPPER_TYPE] == 3) {
             return SpecialChainType.MOON_MOON_MOON;
         }
 
-        if (counts[4] == 2 && counts[3] == 1) {
+        if (counts[Balloon.POPPER_TYPE] == 2 && counts[Balloon.STAR_TYPE] == 1) {
             return SpecialChainType.MOON_MOON_STAR;
         }
 
-        if (counts[4] == 1 && counts[3] == 2) {
+        if (counts[Balloon.POPPER_TYPE] == 1 && counts[Balloon.STAR_TYPE] == 2) {
             return SpecialChainType.MOON_STAR_STAR;
         }
         
-        if (counts[3] == 3) {
+        if (counts[Balloon.STAR_TYPE] == 3) {
             return SpecialChainType.STAR_STAR_STAR;
         }
 
@@ -1195,25 +1194,25 @@ public class BalloonSpawner : MonoBehaviour {
     /// a moon.
     /// </summary>
     private void PopMoonMoonStar(List<Balloon> specials, float delay) {
-        Balloon test = null;
+        Balloon moon = null;
         foreach (Balloon s in specials) {
             if (s.type == Balloon.POPPER_TYPE) {
-                test = s;
+                moon = s;
             }
         }
 
-        if (test == null) {
+        if (moon == null) {
             return;
         }
 
-        List<Balloon> bs = FindAllOfColor(test.balloonColor);
+        List<Balloon> bs = FindAllOfColor(moon.balloonColor);
         List<Star> morphers = new List<Star>();
         foreach (Balloon b in bs) {
             if (b.health == 0) {
                 b.Pop(0, 1);
                 balloons.Remove(b);
                 Balloon morph = SpawnBalloon((int)b.gridPosition.x, (int)b.gridPosition.y, Balloon.STAR_TYPE);
-                morph.balloonColor = test.balloonColor;
+                morph.balloonColor = moon.balloonColor;
                 Star starP = morph.GetComponent<Star>();
                 if (Random.value < 0.5f) {
                     starP.vertical = true;
@@ -1243,24 +1242,24 @@ public class BalloonSpawner : MonoBehaviour {
     /// is popped straight away and bursts. The moons in the combo burst afterwards.
     /// </summary>
     private void PopMoonMoonMoon(List<Balloon> specials, float delay) {
-        Balloon test = null;
+        Balloon moon = null;
         foreach (Balloon s in specials) {
             if (s.type == Balloon.POPPER_TYPE) {
-                test = s;
+                moon = s;
             }
         }
 
-        if (test == null) {
+        if (moon == null) {
             return;
         }
 
-        List<Balloon> bs = FindAllOfColor(test.balloonColor);
+        List<Balloon> bs = FindAllOfColor(moon.balloonColor);
         foreach (Balloon b in bs) {
             if (b.health == 0) {
                 b.Pop(0, 1);
                 balloons.Remove(b);
                 Balloon morph = SpawnBalloon((int)b.gridPosition.x, (int)b.gridPosition.y, Balloon.POPPER_TYPE);
-                morph.balloonColor = test.balloonColor;
+                morph.balloonColor = moon.balloonColor;
                 morph.Pop(0, 1);
                 balloons.Remove(morph);
                 PopSpecialOfTypePopper(morph, delay);
@@ -1410,17 +1409,17 @@ public class BalloonSpawner : MonoBehaviour {
     /// </summary>
     public BalloonColor FindMostColor() {
         int most = 0;
-        BalloonColor stuff = BalloonColors.blue;
+        BalloonColor mostColor = BalloonColors.blue;
 
         for (int i = 0; i < StateManager.currentLevel.colors.Length; i++) {
             List<Balloon> results = FindAllOfColor(StateManager.currentLevel.colors[i]);
             if (results.Count > most) {
-                stuff = StateManager.currentLevel.colors[i];
+                mostColor = StateManager.currentLevel.colors[i];
                 most = results.Count;
             }
         }
 
-        return stuff;
+        return mostColor;
     }
 
     /// <summary>
@@ -1773,13 +1772,13 @@ public class BalloonSpawner : MonoBehaviour {
             }
         }
 
-        int butterflies = 0;
+        int removedCount = 0;
         foreach (Balloon c in clean) {
             balloons.Remove(c);
-            butterflies++;
+            removedCount++;
         }
 
-        if (butterflies > 0) {
+        if (removedCount > 0) {
             Respawn();
             if (!HasBlocker()) {
                 scorer.DoFinalScoreSequence();
@@ -1829,7 +1828,7 @@ public class BalloonSpawner : MonoBehaviour {
         });
 
         for (int i = 0; i < balloons.Count; i++) {
-            balloons[i].gridPosition = (Vector2)stock[i].Value;
+            balloons[i].gridPosition = stock[i].Value;
             balloons[i].targetPosition = balloons[i].TargetFromGrid();
         }
     }
@@ -1846,7 +1845,7 @@ public class BalloonSpawner : MonoBehaviour {
     // return false if there are none
     private bool DoValidMovesRemain() {
         Balloon[,] balloonGrid = new Balloon[gridWidth, gridHeight];
-        Balloon pos = null;
+        Balloon neighbor = null;
 
         foreach (Balloon b in balloons) {
             if (b.type == Balloon.RAINBOW_TYPE || b.balloonColor == BalloonColors.clear) {
@@ -1863,8 +1862,8 @@ public class BalloonSpawner : MonoBehaviour {
         for (int x = 0; x < gridWidth; x++) {
             for (int y = 0; y < gridHeight; y++) {
                 if (balloonGrid[x, y] != null) {
-                    pos = HasSameColorNeighbor(x, y, balloonGrid);
-                    if (pos != null) {
+                    neighbor = FindSameColorNeighbor(x, y, balloonGrid);
+                    if (neighbor != null) {
                         return true;
                     }
                 }
@@ -1878,21 +1877,21 @@ public class BalloonSpawner : MonoBehaviour {
     /// Returns the first same-coloured neighbour found to the left, right, below or above, or null
     /// if there is none.
     /// </summary>
-    private Balloon HasSameColorNeighbor(int x, int y, Balloon[,] array) {
-        if (x - 1 > 0 && x - 1 < gridWidth && array[x - 1, y] != null && array[x, y].balloonColor == array[x - 1, y].balloonColor) {
-            return array[x - 1, y];
+    private Balloon FindSameColorNeighbor(int x, int y, Balloon[,] balloonGrid) {
+        if (x - 1 > 0 && x - 1 < gridWidth && balloonGrid[x - 1, y] != null && balloonGrid[x, y].balloonColor == balloonGrid[x - 1, y].balloonColor) {
+            return balloonGrid[x - 1, y];
         }
 
-        if (x + 1 > 0 && x + 1 < gridWidth && array[x + 1, y] != null && array[x, y].balloonColor == array[x + 1, y].balloonColor) {
-            return array[x + 1, y];
+        if (x + 1 > 0 && x + 1 < gridWidth && balloonGrid[x + 1, y] != null && balloonGrid[x, y].balloonColor == balloonGrid[x + 1, y].balloonColor) {
+            return balloonGrid[x + 1, y];
         }
 
-        if (y - 1 > 0 && y - 1 < gridHeight && array[x, y - 1] != null && array[x, y].balloonColor == array[x, y - 1].balloonColor) {
-            return array[x, y - 1];
+        if (y - 1 > 0 && y - 1 < gridHeight && balloonGrid[x, y - 1] != null && balloonGrid[x, y].balloonColor == balloonGrid[x, y - 1].balloonColor) {
+            return balloonGrid[x, y - 1];
         }
 
-        if (y + 1 > 0 && y + 1 < gridHeight && array[x, y + 1] != null && array[x, y].balloonColor == array[x, y + 1].balloonColor) {
-            return array[x, y + 1];
+        if (y + 1 > 0 && y + 1 < gridHeight && balloonGrid[x, y + 1] != null && balloonGrid[x, y].balloonColor == balloonGrid[x, y + 1].balloonColor) {
+            return balloonGrid[x, y + 1];
         }
 
         return null;
@@ -1902,7 +1901,7 @@ public class BalloonSpawner : MonoBehaviour {
     /// Matches on exact grid coordinates and hints only the first balloon found there.
     /// </summary>
     public void HintOnBalloon(int x, int y) {
-        Vector2 pos = (Vector2)new Vector3(x, y);
+        Vector2 pos = new Vector2(x, y);
         foreach (Balloon b in balloons) {
             if (b.gridPosition == pos) {
                 b.Hint();
@@ -1935,7 +1934,7 @@ public class BalloonSpawner : MonoBehaviour {
         for (int x = 0; x < gridWidth; x++) {
             for (int y = 0; y < gridHeight; y++) {
                 if (balloonGrid[x, y] != null) {
-                    Balloon result = HasSameColorNeighbor(x, y, balloonGrid);
+                    Balloon result = FindSameColorNeighbor(x, y, balloonGrid);
                     if (result != null) {
                         result.Hint();
                         balloonGrid[x, y].Hint();

@@ -69,13 +69,11 @@ public class Bomb : Balloon {
 		go.transform.position = position;
 
 		//move the balloon off the screen
-		Vector2 gp = targetPosition;
-
-		gp = targetPosition;
+		Vector2 offscreenTarget = targetPosition;
 		// Sending the target below the board moves the exploded bomb off screen.
-		gp.y = -7f;
+		offscreenTarget.y = -7f;
 
-		targetPosition = gp;
+		targetPosition = offscreenTarget;
 	}
 
 	public override void Pop (float delay, int popPower)

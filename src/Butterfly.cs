@@ -12,7 +12,7 @@ public class Butterfly : Balloon
 		// The idle state is only set when a child Animator exists.
 		if (_anim)
 		{
-			_anim.SetBool("idle", true);
+			_anim.SetBool(ANIMATION_IDLE, true);
 			state = IDLE;
 		}
 	}

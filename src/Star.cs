@@ -47,24 +47,24 @@ public class Star : Balloon
 
 		base.Burst();
 
-		Vector2 g = gridPosition;
+		Vector2 startGrid = gridPosition;
 		int distance = 0;
 
 		if(vertical)
 		{
-			int _y = (int)g.y;
+			int row = (int)startGrid.y;
 			// The star itself flies to the row's minimum x, and a copy flies to the row's maximum
 			// x.
-			gridPosition = new Vector2(spawner.GetMinX(_y), _y);
+			gridPosition = new Vector2(spawner.GetMinX(row), row);
 			// The speed of the star and its copies scales with this distance, so arrival times are
 			// roughly similar. Note that distance is an int, truncated from the grid offset.
-			distance = (int)Mathf.Abs(g.x - gridPosition.x);
+			distance = (int)Mathf.Abs(startGrid.x - gridPosition.x);
 			targetPosition = TargetFromGrid();
 
 			Star starOther = (Star)Instantiate(this);
 			starOther.balloonColor = balloonColor;
 			starOther.transform.parent = transform.parent;
-			starOther.gridPosition = new Vector2(spawner.GetMaxX(_y), _y);
+			starOther.gridPosition = new Vector2(spawner.GetMaxX(row), row);
 			starOther.targetPosition = starOther.TargetFromGrid();
 			starOther.isAllowedToBurst = false;
 			starOther.Pop (0f, 1);
@@ -74,7 +74,7 @@ public class Star : Balloon
 
 		if(horizontal)
 		{
-			int _x = (int)g.x;
+			int column = (int)startGrid.x;
 			Star star = null;
 			// When the star is both vertical and horizontal, the original is already used for the
 			// row, so a new copy covers the column minimum and distance keeps the row value.
@@ -83,7 +83,7 @@ public class Star : Balloon
 				star = (Star)Instantiate(this);
 				star.balloonColor = balloonColor;
 				star.transform.parent = transform.parent;
-				star.gridPosition = new Vector2(_x, spawner.GetMinY(_x));
+				star.gridPosition = new Vector2(column, spawner.GetMinY(column));
 				star.targetPosition = star.TargetFromGrid();
 				star.isAllowedToBurst = false;
 				star.Pop(0f, 1);
@@ -92,15 +92,15 @@ public class Star : Balloon
 			}
 			else
 			{
-				gridPosition = new Vector2(_x, spawner.GetMinY(_x));
-				distance = (int)Mathf.Abs(g.y - gridPosition.y);
+				gridPosition = new Vector2(column, spawner.GetMinY(column));
+				distance = (int)Mathf.Abs(startGrid.y - gridPosition.y);
 				targetPosition = TargetFromGrid();;
 			}
 
 			star = (Star)Instantiate(this);
 			star.balloonColor = balloonColor;
 			star.transform.parent = transform.parent;
-			star.gridPosition = new Vector2(_x, spawner.GetMaxY(_x));
+			star.gridPosition = new Vector2(column, spawner.GetMaxY(column));
 			star.targetPosition = star.TargetFromGrid();
 			star.isAllowedToBurst = false;
 			star.Pop(0f, 1);
