@@ -144,8 +144,8 @@ public class BalloonToucher : MonoBehaviour
 	private bool CheckType(int type)
 	{
 		//if it's any of the other special balloons then don't do anything
-		if (type == 6 ||
-		    type == 7)
+		if (type == Balloon.SPECIAL_BOMB ||
+		    type == Balloon.SPECIAL_BUTTERFLY)
 		{
 			return false;
 		}
@@ -507,23 +507,23 @@ public class BalloonToucher : MonoBehaviour
 						Destroy(_lastBalloon.gameObject);
 					}
 
-					GameObject go1 = particlePool.GetParticle("StarBurst");
+					GameObject starBurst = particlePool.GetParticle("StarBurst");
 					soundPool.PlaySound("POP_Magic_Wand");
-					Vector3 position = go1.transform.position;
+					Vector3 position = starBurst.transform.position;
 					position.x = _lastBalloon.transform.position.x;
 					position.y = _lastBalloon.transform.position.y;
-					go1.transform.position = position;
+					starBurst.transform.position = position;
 
 					if (iapPanel != null)
 					{
 						if (iapPanel.currentButton != null)
 						{
-							go1 = particlePool.GetParticle("StarBurst");
-							position = go1.transform.position;
+							starBurst = particlePool.GetParticle("StarBurst");
+							position = starBurst.transform.position;
 							position.x = iapPanel.currentButton.transform.position.x;
 							position.y = iapPanel.currentButton.transform.position.y;
 							
-							go1.transform.position = position;
+							starBurst.transform.position = position;
 						}
 					}
 					_lastBalloon = null;
@@ -658,10 +658,10 @@ public class BalloonToucher : MonoBehaviour
 			balloons.Add(link.b);
 		}
 
-		BalloonLink link0 = _balloonLinks[0];
-		BalloonLink link1 = _balloonLinks[_balloonLinks.Count-1];
+		BalloonLink firstLink = _balloonLinks[0];
+		BalloonLink lastLink = _balloonLinks[_balloonLinks.Count-1];
 		
-		if (link0.a == link1.b)
+		if (firstLink.a == lastLink.b)
 		{
 			return true;
 		}
@@ -777,7 +777,7 @@ public class BalloonToucher : MonoBehaviour
 		//make sure touching a balloon and the balloon is of a known type
 		if ((hitBalloon != null) && CheckType(hitBalloon.type))
 		{
-			Balloon lb = _lastBalloon;
+			Balloon previousLastBalloon = _lastBalloon;
 			
 			_lastBalloon = JoinBalloon(_lastBalloon, hitBalloon);
 			
@@ -787,7 +787,7 @@ public class BalloonToucher : MonoBehaviour
 				_firstBalloon = _lastBalloon;
 			}
 
-			if (_lastBalloon != lb)
+			if (_lastBalloon != previousLastBalloon)
 			{
 				PlayJoinSound(_balloonLinks.Count);
 			}

@@ -86,13 +86,13 @@ public class PurchasePowerupOverlayController : MonoBehaviour
 
 	public void OnCancelButtonDown()
 	{
-		GA.API.Design.NewEvent("purchasePowerupCancelgoogle:" + type.ToString(), (float)StateManager.currentLevel.number);
+		GA.API.Design.NewEvent("purchasePowerupCancelgoogle:" + type.ToString(), StateManager.currentLevel.number);
 		Hide();
 	}
 
 	public void Show()
 	{
-		GA.API.Design.NewEvent("purchasePowerupScreenShowngoogle:" + type.ToString(), (float)StateManager.currentLevel.number);
+		GA.API.Design.NewEvent("purchasePowerupScreenShowngoogle:" + type.ToString(), StateManager.currentLevel.number);
 		gameObject.SetActive(true);
 	}
 

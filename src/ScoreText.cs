@@ -14,11 +14,11 @@ public class ScoreText : MonoBehaviour {
 	
 	}
 
-	public void SetText(int scoreText)
+	public void SetText(int score)
 	{
 		if (_textMesh == null) {
 			_textMesh = GetComponent<TextMesh>();
 		}
-		_textMesh.text = string.Format("{0:N0}", scoreText);
+		_textMesh.text = string.Format("{0:N0}", score);
 	}
 }

@@ -308,7 +308,7 @@ public class Scorer : MonoBehaviour {
         if (_poppedThisFrame.Count > 0) {
             AddScore(_poppedThisFrame);
             // Check for game over condition
-            if (mode == 0 && _movesRemaining <= 0) {
+            if (mode == MOVE_MODE && _movesRemaining <= 0) {
                 DoGameOver();
             }
         }
@@ -338,9 +338,9 @@ public class Scorer : MonoBehaviour {
                 if (_score < _lowestTarget || spawner.HasBlocker() || bombExploded) {
                     // A score from 80% up to just under the first target counts as near; example:
                     // target 1000 gives the range 800 to 999.
-                    int costarLowerBound = (int) (StateManager.currentLevel.targets[0] * 0.8f);
-                    int costarUpperBound = StateManager.currentLevel.targets[0];
-                    bool tooCloseForFailure = (_score >= costarLowerBound) && (_score < costarUpperBound);
+                    int nearMissLowerBound = (int) (StateManager.currentLevel.targets[0] * 0.8f);
+                    int nearMissUpperBound = StateManager.currentLevel.targets[0];
+                    bool tooCloseForFailure = (_score >= nearMissLowerBound) && (_score < nearMissUpperBound);
                     // A zero-star near miss, or exactly one blocker left with no bomb exploded,
                     // offers more moves instead of losing.
                     if ((StateManager.currentLevel.stars == 0 && tooCloseForFailure) || (spawner.GetBlockerCount() == 1 && !bombExploded)) {
@@ -421,7 +421,7 @@ public class Scorer : MonoBehaviour {
     }
 
 	public virtual void MakeMove() {
-		if (mode == 0) {
+		if (mode == MOVE_MODE) {
 			_movesRemaining--;
 			UpdateMovesRemaining();
 		}
@@ -521,10 +521,10 @@ public class Scorer : MonoBehaviour {
 
     private float GetBonusMultiplier(int type) {
         switch(type) {
-            case 5: return 0.2f;
-            case 2: return 0.3f;
-            case 4: return 0.2f;
-            case 3: return 0.15f;
+            case Balloon.SPECIAL_RAINBOW_STAR: return 0.2f;
+            case Balloon.SPECIAL_RAINBOW: return 0.3f;
+            case Balloon.SPECIAL_MOON: return 0.2f;
+            case Balloon.SPECIAL_STAR: return 0.15f;
             default: return 0f;
         }
     }
@@ -533,7 +533,7 @@ public class Scorer : MonoBehaviour {
         float popMultiplier = 1f;
         List<Balloon> removeable = new List<Balloon>();
         foreach(Balloon b in balloons) {
-            if (b.type == 2 || b.type == 4 || b.type == 5 || b.type == 3) {
+            if (b.type == Balloon.SPECIAL_RAINBOW || b.type == Balloon.SPECIAL_MOON || b.type == Balloon.SPECIAL_RAINBOW_STAR || b.type == Balloon.SPECIAL_STAR) {
                 popMultiplier += GetBonusMultiplier(b.type);
                 removeable.Add(b);
             }
@@ -541,18 +541,18 @@ public class Scorer : MonoBehaviour {
 
         int bonus = GetExtraScore();
         // Base score grows with the square of the pop count plus the bonus, then scales by the
-        // special multiplier. Example: 4 balloons, one type 2, no bonus gives 5*16 = 80, times 1.3
+        // special multiplier. Example: 4 balloons, one rainbow, no bonus gives 5*16 = 80, times 1.3
         // = 104.
-        int x = 5 * balloons.Count * balloons.Count + bonus;
-        int s = (int)(x * popMultiplier);
+        int baseScore = 5 * balloons.Count * balloons.Count + bonus;
+        int moveScore = (int)(baseScore * popMultiplier);
 
         // Popup text is shown only when no special balloon was popped.
         if (removeable.Count > 0) {
         } else if (balloons.Count > 0 && balloons[0] != null) {
-            ShowScoreText(balloons[0].transform.position, s.ToString("N0"));
+            ShowScoreText(balloons[0].transform.position, moveScore.ToString("N0"));
         }
 
-        _score += s;
+        _score += moveScore;
         // Popping exactly the spawn count counts as a board clear, which takes priority over a
         // great move.
         if (balloons.Count == spawner.spawnCount) {
