@@ -15,11 +15,11 @@ public class FirstTimeThrougher : MonoBehaviour {
 			
 			LevelButton[] levelButtons = GameObject.FindObjectsOfType<LevelButton>();
 
-			foreach(LevelButton l in levelButtons)
+			foreach(LevelButton levelButton in levelButtons)
 			{
-				if (l.levelNumber == 1)
+				if (levelButton.levelNumber == 1)
 				{
-					_levelButton = l;
+					_levelButton = levelButton;
 					WaitForLevelData();
 					return;
 				}

@@ -88,7 +88,7 @@ public class LevelButton : MonoBehaviour {
 		{
 			activeImage.gameObject.SetActive(false);
 			inactiveImage.gameObject.SetActive(true);
-			levelStars.ShowState(-1);
+			levelStars.ShowState(StarDisplay.STATE_INACTIVE);
 			levelNumberText.text = string.Empty;
 		}
 	}

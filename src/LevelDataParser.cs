@@ -18,22 +18,22 @@ public class LevelDataParser : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		XmlDocument doc = new XmlDocument();
-		doc.XmlResolver = null;
-		doc.LoadXml(levelsXML.ToString());
+		XmlDocument levelsDoc = new XmlDocument();
+		levelsDoc.XmlResolver = null;
+		levelsDoc.LoadXml(levelsXML.ToString());
 
-		XmlDocument doc2 = new XmlDocument();
-		doc2.XmlResolver = null;
-		doc2.LoadXml(tutorialsXML.ToString());
+		XmlDocument tutorialsDoc = new XmlDocument();
+		tutorialsDoc.XmlResolver = null;
+		tutorialsDoc.LoadXml(tutorialsXML.ToString());
 		
 
-		XmlNodeList nodes = doc.GetElementsByTagName("level");
-		XmlNodeList nodes2 = doc2.GetElementsByTagName("level");
+		XmlNodeList levelNodes = levelsDoc.GetElementsByTagName("level");
+		XmlNodeList tutorialNodes = tutorialsDoc.GetElementsByTagName("level");
 		
 		if(levels == null)
 		{
-			ParseLevels(nodes);
-			ParseTutorials(nodes2);
+			ParseLevels(levelNodes);
+			ParseTutorials(tutorialNodes);
 		}
 		
 		if(spawner != null)
@@ -146,20 +146,20 @@ public class LevelDataParser : MonoBehaviour {
 	
 	private int[] ParseTargets(XmlNode node)
 	{
-		string nScoreTargets = GetXMLAttributeValue(node,"scoreTargets");
+		string scoreTargetsString = GetXMLAttributeValue(node,"scoreTargets");
 		
-		if(string.IsNullOrEmpty(nScoreTargets))
+		if(string.IsNullOrEmpty(scoreTargetsString))
 		{
 			return null;
 		}
 		else
 		{
-			string[] nStringScoreTargets = nScoreTargets.Split(',');
-			int[] scoreTargets = new int[nStringScoreTargets.Length];
+			string[] scoreTargetStrings = scoreTargetsString.Split(',');
+			int[] scoreTargets = new int[scoreTargetStrings.Length];
 			
-			for (int j = 0; j < nStringScoreTargets.Length; j++)
+			for (int j = 0; j < scoreTargetStrings.Length; j++)
 			{
-				string targetString = nStringScoreTargets[j];
+				string targetString = scoreTargetStrings[j];
 				int target =  int.Parse(targetString);
 				scoreTargets[j] = target;
 			}
@@ -170,16 +170,16 @@ public class LevelDataParser : MonoBehaviour {
 	
 	private BalloonColor[] ParseColors(XmlNode node)
 	{
-		string s = GetXMLAttributeValue(node, "colors");
+		string colorString = GetXMLAttributeValue(node, "colors");
 		
-		string s2 = "b,r,g,y,o,m";
+		string defaultColors = "b,r,g,y,o,m";
 
-		if(string.IsNullOrEmpty(s))
+		if(string.IsNullOrEmpty(colorString))
 		{
-			s = s2;
+			colorString = defaultColors;
 		}
 		
-		return BalloonColors.ParseColors(s);
+		return BalloonColors.ParseColors(colorString);
 	}
 
 	private int GetXMLAttributeValueAsInt(XmlNode node, string attributeName)

@@ -15,12 +15,12 @@ public class MapCamera : MonoBehaviour {
 	Vector3 _lastPosition;
 	Camera _camera;
 	float _xMin = 0;
-	GameBoardCamera _gbc;
+	GameBoardCamera _gameBoardCamera;
 	
 	// Use this for initialization
 	void Start () {
 		_camera = Camera.main;
-		_gbc = _camera.GetComponent<GameBoardCamera>();
+		_gameBoardCamera = _camera.GetComponent<GameBoardCamera>();
 		if(StateManager.map == null)
 		{
 			StateManager.map = new MapData();
@@ -73,7 +73,7 @@ public class MapCamera : MonoBehaviour {
 		}
 		if(_grabbed)
 		{
-			_xVelocity = (_lastPosition.x - _currentPosition.x) * _gbc.size * 2.0f / Time.deltaTime;
+			_xVelocity = (_lastPosition.x - _currentPosition.x) * _gameBoardCamera.size * 2.0f / Time.deltaTime;
 			_lastPosition = _currentPosition;
 		}
 		if(Input.GetMouseButtonUp(0))

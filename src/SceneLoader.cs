@@ -62,13 +62,13 @@ public class SceneLoader : MonoBehaviour
 			_blackOutRenderer.color = _color;
 
 			float scale = _color.a * 0.2f;
-			float scale2 = scale;
+			float starScale = scale;
 			if (Application.loadedLevelName == "Map" || Application.loadedLevelName == "WinScreen" 
 			    || Application.loadedLevelName == "LoseScreen")
 			{
-				scale2 = scale * 0.66f;
+				starScale = scale * 0.66f;
 			}
-			_loadingStarRenderer.transform.localScale = new Vector3(scale2, scale2, scale2);
+			_loadingStarRenderer.transform.localScale = new Vector3(starScale, starScale, starScale);
 			if (_color.a <= 0f) {
 				_state = SceneLoaderState.NONE;
 				_blackOut.SetActive(false);
@@ -85,13 +85,13 @@ public class SceneLoader : MonoBehaviour
 				_color.a = Mathf.Min(1f, _color.a);
 				_blackOutRenderer.color = _color;
 				float scale = _color.a * 0.2f;
-				float scale2 = scale;
+				float starScale = scale;
 				if (Application.loadedLevelName == "Map" || Application.loadedLevelName == "WinScreen" 
 				    || Application.loadedLevelName == "LoseScreen")
 				{
-					scale2 = scale * 0.66f;
+					starScale = scale * 0.66f;
 				}
-				_loadingStarRenderer.transform.localScale = new Vector3(scale2, scale2, scale2);
+				_loadingStarRenderer.transform.localScale = new Vector3(starScale, starScale, starScale);
 
 				if (_color.a >= 1f)
 				{

@@ -35,7 +35,7 @@ public class SoundPool : MonoBehaviour
 	private AudioSource CreateAudioSource()
 	{
 		GameObject audioSourceGO = new GameObject();
-		return audioSourceGO.AddComponent<AudioSource>() as AudioSource;
+		return audioSourceGO.AddComponent<AudioSource>();
 	}
 
 	private void OnDestroy()

@@ -123,11 +123,11 @@ public class SplashController : MonoBehaviour
 		string path = "Splash/ui_splash_" + _splashIndex;
 		// Images are loaded as ui_splash_0, ui_splash_1 and so on; the first missing index ends
 		// the sequence.
-		var tex = Resources.Load<Sprite>(path);
+		var sprite = Resources.Load<Sprite>(path);
 		_splashIndex += 1;
 
-		if( tex) {
-			splash.GetComponent<SpriteRenderer>().sprite = tex;
+		if( sprite) {
+			splash.GetComponent<SpriteRenderer>().sprite = sprite;
 			_state = BlackOutState.TO_TRANSPARENT;
 		}
 		else {

@@ -54,25 +54,25 @@ public class VoiceOverController : MonoBehaviour
 	//overloaded method to play only specific flavours and how delay works with multiple randon ones
 	public VoiceOver PlayRandomVoiceOver(float delay, VoiceOver.VOType type)
 	{
-		List<string> _matchingNames = new List<string> ();
+		List<string> matchingNames = new List<string> ();
 		
 		// The delay becomes the largest of the caller's delay and every matching delay. For
 		// example, 0.5 with matches at 0.2 and 1.0 gives 1.0.
-		foreach(VoiceOver _voiceOver in voiceOvers)
+		foreach(VoiceOver voiceOver in voiceOvers)
 		{
-			if(_voiceOver.type == type)
+			if(voiceOver.type == type)
 			{
-				_matchingNames.Add(_voiceOver.name);
+				matchingNames.Add(voiceOver.name);
 				
 				//pick the longest one
-				delay = (_voiceOver.delay > delay) ? _voiceOver.delay : delay;
+				delay = (voiceOver.delay > delay) ? voiceOver.delay : delay;
 			}
 		}
 		
-		if (_matchingNames.Count == 0)
+		if (matchingNames.Count == 0)
 			return null;
-		int id = UnityEngine.Random.Range (0, _matchingNames.Count);
-		string name = _matchingNames [id];
+		int id = UnityEngine.Random.Range (0, matchingNames.Count);
+		string name = matchingNames [id];
 		
 		return PlayVoiceOver (name, delay);
 	}
