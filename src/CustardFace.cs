@@ -164,10 +164,10 @@ public class CSFacebook
 		request.Load();
 	}
 	
-	private object GetValue(Dictionary<string, object> dict, string id)
+	private object GetValue(Dictionary<string, object> dict, string key)
 	{
 		object val;
-		if(dict.TryGetValue(id, out val)) {
+		if(dict.TryGetValue(key, out val)) {
 			return val;	
 		}
 		
@@ -479,11 +479,10 @@ public class CustardFace
 	
 	private void LoadMe(RegistrationVM registration)
 	{
-		MemberVM myMember;
-		me = myMember = new MemberVM();
-		myMember.name = registration.memberName;
+		me = new MemberVM();
+		me.name = registration.memberName;
 		// The socialId comes from the Facebook profile, not from the registration.
-		myMember.socialId = _csFacebook.socialId;
+		me.socialId = _csFacebook.socialId;
 	}
 	
     /* Existing Facebook Authentication */
@@ -566,11 +565,9 @@ public class CustardFace
 	{
 		if(e.success)
 		{
-			List<MemberVM> gameFriends = e.data as List<MemberVM>;
-			
 			// The whole list is replaced, not merged. GetMemberById and the friend count see the
 			// new set at once.
-			this.gameFriends = gameFriends;
+			this.gameFriends = e.data as List<MemberVM>;
 			Debug.Log("Successfully retrieved " + this.gameFriends.Count + " friends from custard server");
 		}
 		else
@@ -681,7 +678,7 @@ public class CustardFace
 		// Deduplicates by socialId, so the same member is never queued twice.
 		foreach(MemberVM member in _profileQueue)
 		{
-			if(profileMember.socialId == (member as MemberVM).socialId)
+			if(profileMember.socialId == member.socialId)
 			{
 				return;
 			}	
@@ -700,11 +697,11 @@ public class CustardFace
 	{
 		if(e.success) {
 			Debug.Log("friends asked success");
-			List<string> inviteFriends = e.data as List<string>;
+			List<string> askedFriends = e.data as List<string>;
 			
 			if(_store.registration != null)
 			{
-				GameFriendsActionRequester requester = new GameFriendsActionRequester(_custardFaceURL, _store.registration, inviteFriends, CustardFace.ACTION_ASK);
+				GameFriendsActionRequester requester = new GameFriendsActionRequester(_custardFaceURL, _store.registration, askedFriends, CustardFace.ACTION_ASK);
 				requester.InviteGameFriends(new GameFriendsActionRequester.ActionRequestedCallback(OnFireAndForgetWebAPIRequest));
 			}
 			else
@@ -734,7 +731,7 @@ public class CustardFace
 			if(_profileQueue[_profileIndex].profileImage == null)
 			{
 				string url = _profileQueue[_profileIndex].PhotoURL();
-				_profileImageRequest = ImageRequest.Create(url, new ImageRequest.ImageRetrievedCallback(member.OnProfilePictureLoaded), 160, 160);
+				_profileImageRequest = ImageRequest.Create(url, new ImageRequest.ImageRetrievedCallback(member.OnProfilePictureLoaded), MemberVM.PROFILE_SIZE, MemberVM.PROFILE_SIZE);
 				_profileImageRequest.Load();
 			}
 			else

@@ -68,7 +68,7 @@ class GameFriendsUpdater
 	private List<string> GetNextFriendIds()
 	{
 		int length = 1000;
-		int index = 0;
+		int count = 0;
 		List<string> socialFriends = new List<string>();
 		if(_friendsUpdatedIndex < _facebookFriends.Count)
 		{
@@ -76,10 +76,10 @@ class GameFriendsUpdater
 			{
 				// Because the test is <=, a batch holds up to length+1 ids. For example, 2500 ids
 				// go out as 1001, 1001 and 498.
-				if(index <= length)
+				if(count <= length)
 				{
 					socialFriends.Add(_facebookFriends[i]);
-					index++;
+					count++;
 				}
 				else
 				{
@@ -89,7 +89,7 @@ class GameFriendsUpdater
 		}
 		// The number taken is added to the index, so the next call continues where this batch
 		// stopped.
-		_friendsUpdatedIndex += index;
+		_friendsUpdatedIndex += count;
 		return socialFriends;
 	}
 }

@@ -40,7 +40,7 @@ public class HighscoreRequester
 		}
 		else
 		{
-			_onHighscoresForLevelReceived(new CustardFaceEvent(false, e.error as String));
+			_onHighscoresForLevelReceived(new CustardFaceEvent(false, e.error));
 		}
 	}
 }

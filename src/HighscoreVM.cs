@@ -37,8 +37,7 @@ public class HighscoreVM
 		object val;
 		if(dictionary.TryGetValue(key, out val))
 		{
-			int _val = Convert.ToInt32(val);
-			return _val;
+			return Convert.ToInt32(val);
 		}
 		return defaultValue;
 	}

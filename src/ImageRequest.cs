@@ -25,10 +25,10 @@ public class ImageRequest : MonoBehaviour
 		// The object survives scene loads, so the download coroutine is not cut off by a scene
 		// change.
 		DontDestroyOnLoad(request);
-		ImageRequest loadImageFromWWWComponent = request.AddComponent<ImageRequest>();
-		loadImageFromWWWComponent.Init(url, onImageRetrieved, width, height);
+		ImageRequest imageRequest = request.AddComponent<ImageRequest>();
+		imageRequest.Init(url, onImageRetrieved, width, height);
 		
-		return loadImageFromWWWComponent;
+		return imageRequest;
 	}
 	
 	private void Init(string url, ImageRetrievedCallback onImageRetrieved, int width, int height)

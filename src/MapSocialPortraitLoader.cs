@@ -109,10 +109,10 @@ public class MapSocialPortraitLoader : MonoBehaviour {
 	
 	Sprite CreateProfileSprite(MemberVM member)
 	{
-		Texture2D pic = member.profileImage;
-		int pw = pic.width;
-		int ph = pic.height;
-		Sprite sprite = Sprite.Create(member.profileImage, new Rect(0f,0f,pw,ph), new Vector2(0.5f,0.5f));
+		Texture2D texture = member.profileImage;
+		int width = texture.width;
+		int height = texture.height;
+		Sprite sprite = Sprite.Create(member.profileImage, new Rect(0f,0f,width,height), new Vector2(0.5f,0.5f));
 		sprite.name = "profile image " + member.name;
 		return sprite;
 	}

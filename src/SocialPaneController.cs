@@ -86,10 +86,10 @@ public class SocialPaneController : MonoBehaviour {
     
     private void OnRequestHighscores(CustardFaceEvent e) {
         if (e.success) {
-            var dict = Json.Deserialize(e.data as string);
-            if (dict != null) {
+            var json = Json.Deserialize(e.data as string);
+            if (json != null) {
                 // Expects a JSON array of objects, each turned into one highscore entry.
-                List<object> array  = dict as List<object>;
+                List<object> array  = json as List<object>;
                 foreach (object o in array) {
                     Dictionary<string, object> data = o as Dictionary<string, object>;
                     HighscoreVM highscore = new HighscoreVM(data);
@@ -138,20 +138,20 @@ public class SocialPaneController : MonoBehaviour {
             // Only the first portrait showing this member gets the picture.
             if (portrait != null && portrait.member == member && portrait.member.profileImage != null) {
                 Texture2D tex = portrait.member.profileImage;
-                int dimensions = tex.width;
+                int width = tex.width;
                 int height = tex.height;
                 
-                Sprite crop = Sprite.Create(
+                Sprite sprite = Sprite.Create(
                                 portrait.member.profileImage,
-                                new Rect(0, 0, dimensions, height),
+                                new Rect(0, 0, width, height),
                                 new Vector2(0.5f, 0.5f)
                             );
-                portrait.SetSprite(crop);
+                portrait.SetSprite(sprite);
                 
                 Vector3 scale = portrait.transform.localScale;
                 // Scales the portrait so a texture of any width shows at the size of a
                 // 160-pixel-wide one; example: width 80 doubles the scale.
-                float ratio = 160f / dimensions;
+                float ratio = 160f / width;
                 portrait.transform.localScale = scale * ratio;
                 break;
             }
